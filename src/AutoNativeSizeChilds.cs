@@ -1,0 +1,22 @@
+/*
+ * Resizes each direct child's Image to its sprite's native size once at start; grandchildren and
+ * children without an Image are skipped.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AutoNativeSizeChilds : MonoBehaviour {
+	
+	// Use this for initialization
+	void Start () {
+		foreach(Transform b_transform in transform){
+            Image img = b_transform.gameObject.GetComponent<Image>();
+            if (img != null)
+                img.SetNativeSize();
+        }
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}

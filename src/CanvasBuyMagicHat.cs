@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Advertisements;
+
+public class CanvasBuyMagicHat : CanvasGame {	
+
+	public override void Start () {
+		base.Start ();
+
+		Button[] arr = GetComponentsInChildren<Button> (true);
+		foreach (Button btn in arr) {
+			Image image = btn.GetComponent<Image> ();
+			image.SetNativeSize ();	
+		}
+	}
+
+	public void ButtonBuyMagicHat() {			
+	}
+
+	public void ButtonNoAds() {
+		GameData gameData = GameData.GetSharedGamedata ();
+		if (gameData.isAdmobEnable == false) {
+			Object obj = (GameObject)Resources.Load ("Prefab/CanvasDidRemoveAds");
+			Instantiate (obj);
+		}
+	}
+
+	public void ButtonBack() {
+		HidePanelMain ();
+	}
+
+	public void ButtonQuestion() {
+		GameData gameData = GameData.GetSharedGamedata ();
+		if (gameData.isHex) {
+			Instantiate (GameControllerHex.sharedGameController.canvasMagicHatTutorialPrefab);    
+		} else {
+			Instantiate (GameController.sharedGameController.canvasMagicHatTutorialPrefab);
+		}
+	}
+}
