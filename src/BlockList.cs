@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TileTypes;
 using System;
 
 public class BlockList : MonoBehaviour
@@ -176,7 +175,7 @@ public class BlockList : MonoBehaviour
 
 
 
-			if(GameController.gameMode == GameController.GameMode.Normal)
+			if(GameController.gameMode == GameController.GameMode.CanRotate)
 			{
             Vector3 buttonPos = pos;
             buttonPos.y = -blockListHeight / 2;
@@ -251,7 +250,7 @@ public class BlockList : MonoBehaviour
         listBlocks.Remove(block);
 
         //remove rotate button
-        if (GameController.gameMode == GameController.GameMode.Normal)
+        if (GameController.gameMode == GameController.GameMode.CanRotate)
         {
             Block blockScript = block.GetComponent<Block>();
             if (blockScript.rotateButton)

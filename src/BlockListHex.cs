@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TileTypes;
 using System;
 
 public class BlockListHex : MonoBehaviour
@@ -139,7 +138,7 @@ public class BlockListHex : MonoBehaviour
 
 
 
-			if(GameControllerHex.gameMode == GameControllerHex.GameMode.Normal)
+			if(GameControllerHex.gameMode == GameController.GameMode.CanRotate)
 			{
             Vector3 buttonPos = pos;
             buttonPos.y = -blockListHeight / 2 + 2.2f;
@@ -211,7 +210,7 @@ public class BlockListHex : MonoBehaviour
         listBlocks.Remove(block);
 
         //remove rotate button
-        if (GameControllerHex.gameMode == GameControllerHex.GameMode.Normal)
+        if (GameControllerHex.gameMode == GameController.GameMode.CanRotate)
         {
             BlockHex blockScript = block.GetComponent<BlockHex>();
             if (blockScript.rotateButton)

@@ -6,7 +6,7 @@ public class Board : MonoBehaviour {
 	
 	public static int matrixWidth = 10;
 	public static int matrixHeight = 10;
-	public GameController.GameMode gameMode = GameController.GameMode.Default;
+	public GameController.GameMode gameMode = GameController.GameMode.CanRotate;
 	public GameObject[,] matrix;
 	public GameObject[,] matrixFill;
 	public float boardWidth = 0;
@@ -217,7 +217,7 @@ public class Board : MonoBehaviour {
 			render.sortingOrder = 0;
 			tile.name = "Tile Fill " + i + " - " + j;
 			tile.transform.position = tileBgr.transform.position;
-			if (gameMode == GameController.GameMode.Default) {
+			if (gameMode == GameController.GameMode.CanRotate) {
 				tile.transform.rotation = Quaternion.Euler (Vector3.zero);
 			}
 			iTween.ScaleTo (tile, Vector3.one*tileScale, 0.2f);
@@ -403,7 +403,7 @@ public class Board : MonoBehaviour {
 			if(block){
 				for (int i = 0; i < matrixFill.GetLength(0); i++) {
 					for(int j = 0; j < matrixFill.GetLength (1); j++){
-						if (GameController.gameMode == GameController.GameMode.Default) {
+						if (GameController.gameMode == GameController.GameMode.CanRotate) {
 							Block blockObj = block.GetComponent<Block> ();
 							GameObject[,] blockMatrix = blockObj.matrix;
 							

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class BoardHex : MonoBehaviour {
-	public GameController.GameMode gameMode = GameController.GameMode.Normal;
+	public GameController.GameMode gameMode = GameController.GameMode.CanRotate;
 
 	public float boardWidth;
 	public float boardHeight;
@@ -189,7 +189,7 @@ public class BoardHex : MonoBehaviour {
 		tile.transform.position = go.transform.position;
 
 
-		if (gameMode == GameController.GameMode.Normal) {
+		if (gameMode == GameController.GameMode.CanRotate) {
 			tile.transform.rotation = Quaternion.Euler(Vector3.zero);
 		}
 		 
@@ -327,7 +327,7 @@ public class BoardHex : MonoBehaviour {
 				for (int r = r1; r <= r2; r ++) {
 					int s = -q - r;
 					Hex hex = new Hex (q, r, s);
-					if (GameControllerHex.gameMode == GameController.GameMode.Normal) {
+					if (GameControllerHex.gameMode == GameController.GameMode.CanRotate) {
 						Hex[] points = scrBlock.blockInfo.points;
 						for (int rotateTime=0; rotateTime <= 5; rotateTime++) {
 							bool result = true;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.Advertisements;
 
 public class CanvasExitGame : CanvasGame {
 	public static CanvasExitGame shareInstance;

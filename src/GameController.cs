@@ -203,8 +203,8 @@ public class GameController : MonoBehaviour {
         }
         else
         {
-            boardMono.InitBoard(delayTime);
-            blockList.GetComponent<BlockList>().RandomBlocks();
+            boardMono.InitBoard(delayTime, null);
+            blockList.GetComponent<BlockList>().RandomBlocks(null);
         }
 
         if (gameMode == GameMode.DailyMode)

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 using UnityEngine.SocialPlatforms;
-using ScoreLayerPackFull;
 
 public class GameControllerHex : MonoBehaviour {
     public static GameController.GameMode gameMode = GameController.GameMode.Bomb;
@@ -182,7 +180,7 @@ public class GameControllerHex : MonoBehaviour {
         else if (GameControllerHex.gameMode == GameController.GameMode.Hard) {
             return progressData.progressHardHex;
         }
-        else if (GameControllerHex.gameMode == GameController.GameMode.Unlimit) {
+        else if (GameControllerHex.gameMode == GameController.GameMode.CanRotate) {
             return progressData.progressRotateHex;
         }
         else {
@@ -198,7 +196,7 @@ public class GameControllerHex : MonoBehaviour {
         else if (GameControllerHex.gameMode == GameController.GameMode.Hard) {
             progressData.progressHardHex = savedProgress;
         }
-        else if (GameControllerHex.gameMode == GameController.GameMode.Unlimit) {
+        else if (GameControllerHex.gameMode == GameController.GameMode.CanRotate) {
             progressData.progressRotateHex = savedProgress;
         }
         else {
@@ -273,7 +271,7 @@ public class GameControllerHex : MonoBehaviour {
 	private void UpdateBestScoreText() {
         if (GameControllerHex.gameMode == GameController.GameMode.Bomb) {
             textBestScore.text = gameData.bestScoredBombHex.ToString();
-        } else if (GameControllerHex.gameMode == GameController.GameMode.Unlimit) {
+        } else if (GameControllerHex.gameMode == GameController.GameMode.CanRotate) {
             textBestScore.text = gameData.bestScoredRotateHex.ToString();
         }
         else {
@@ -302,7 +300,7 @@ public class GameControllerHex : MonoBehaviour {
             }
             leaderBoardId = VersionConfig.KEYS_LEADERBOARD_HEX_BOMB;
         }
-        else if (GameControllerHex.gameMode == GameController.GameMode.Unlimit) {
+        else if (GameControllerHex.gameMode == GameController.GameMode.CanRotate) {
             if (pointsScored > gameData.bestScoredRotateHex) {
                 gameData.bestScoredRotateHex = pointsScored;
             }

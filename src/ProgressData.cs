@@ -32,7 +32,7 @@ public class ProgressData {
 			return p.progressBomb;
 		} else if (GameController.gameMode == GameController.GameMode.Hard) {
 			return p.progressHard;
-		} else if (GameController.gameMode == GameController.GameMode.Rotate) {
+		} else if (GameController.gameMode == GameController.GameMode.CanRotate) {
 			return p.progressRotate;
 		} else if (GameController.gameMode == GameController.GameMode.DoubleCross) {
 			return p.progressDoubleCross;
@@ -51,7 +51,7 @@ public class ProgressData {
 			p.progressBomb = savedProgress;
 		} else if (GameController.gameMode == GameController.GameMode.Hard) {
 			p.progressHard = savedProgress;
-		} else if (GameController.gameMode == GameController.GameMode.Rotate) {
+		} else if (GameController.gameMode == GameController.GameMode.CanRotate) {
 			p.progressRotate = savedProgress;
 		} else if (GameController.gameMode == GameController.GameMode.DoubleCross) {
 			p.progressDoubleCross = savedProgress;
