@@ -333,6 +333,7 @@ public class GameController : MonoBehaviour {
 
     public void ShowCanvasBuyMagicHat()
     {
+        Instantiate(canvasMagicHatShopPrefab);
     }
 
     public void BuyMagicHat()

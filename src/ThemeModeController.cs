@@ -243,6 +243,11 @@ public class ThemeModeController : MonoBehaviour {
             }
         }
         if (shapeIndex < spritesToUse.Length && spritesToUse[shapeIndex]) {
+            spriteRenderer.sprite = spritesToUse[shapeIndex];
+            spriteRenderer.color = Color.white;
+        } else {
+            spriteRenderer.sprite = spritesToUse[0];
+            spriteRenderer.color = colorsToUse[shapeIndex];
         }
     }
 
