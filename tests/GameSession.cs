@@ -40,6 +40,17 @@ public sealed class GameSession : IDisposable
     public static T Find<T>(string name) where T : Component => Find(name)?.GetComponent<T>();
     public static string TextOf(string name) => Find<Text>(name)?.text;
 
+    /// <summary>The host command that drops a square block with its top-left cell on the board's (column, row).</summary>
+    public static string DragToCell(GameObject block, int column, int row)
+    {
+        Block b = block.GetComponent<Block>();
+        Vector3 cell = Find<Board>("Board").matrix[column, row].transform.position;
+        float lift = Mathf.Max(b.blockHeight * 0.75f, 1);
+        Vector3 from = block.transform.position;
+        Vector3 to = cell + new Vector3(b.blockWidth / 2 - Board.tileWidth / 2, Board.tileHeight / 2 - b.blockHeight / 2 - lift);
+        return FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}");
+    }
+
     public void Dispose()
     {
         Assert.Empty(Engine.Errors);
