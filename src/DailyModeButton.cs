@@ -62,6 +62,7 @@ public class DailyModeButton : MonoBehaviour
 
     public static void UnlockDailyMode()
     {
+        PlayerPrefs.SetInt(keyUnlocked, 1);
     }
 
     void DestroyObject(GameObject gameObject)
