@@ -93,7 +93,7 @@ public class DailyModeTests
         Assert.Equal("", game.Do("show Halo"));
         Assert.Contains("not interactable", game.Do("click ButtonDailyMode"));
         TimeSpan left = DateTime.Today.AddDays(1) - DateTime.Now;
-        Assert.Equal(string.Format("{0:D2}:{1:D2}", left.Hours, left.Minutes), GameSession.TextOf("TextDailyCountDown").Substring(0, 5));
+        Assert.InRange((left - TimeSpan.Parse(GameSession.TextOf("TextDailyCountDown"))).TotalSeconds, 0, 2);
     }
 
     [Fact]
