@@ -117,7 +117,7 @@ public class BlockHex : MonoBehaviour
         Hex[] hexInfo = blockInfo.points;
         // shapeIndex can be replaced through ref; it is written back so blockInfo and the tiles
         // agree.
-        Sprite tileSprite = GlobalServices.shareInstance.getSpriteBlock(ref shapeIndex);
+        Sprite tileSprite = info != null ? GlobalServices.shareInstance.getSpriteBlock(shapeIndex) : GlobalServices.shareInstance.getSpriteBlock(ref shapeIndex);
         blockInfo.shapeIndex = shapeIndex;
         foreach (Hex h in hexInfo)
         {

@@ -63,7 +63,7 @@ public class BlockListHex : MonoBehaviour
 
     public void RandomBlocks(BlockDataHex[] listBlockData)
     {
-        if (listBlocks.Count == numRandomBlocks)
+        if (listBlocks.Count > 0)
         {
             return;
         }

@@ -114,7 +114,6 @@ public class BoardHex : MonoBehaviour {
 
 						sprRend = tileFillObj.GetComponent<SpriteRenderer> ();
 						sprRend.sortingLayerName = "BoardFill";
-						tileFillObj.transform.SetParent (tBgrParent.transform);
 						tileFillObj.SetActive (true);
 						tileFillObj.transform.localScale = Vector3.one * tileScale;
 
