@@ -139,6 +139,7 @@ public class DailyModeTests
         game.Do("wait 5");
         Assert.Equal("00:06", GameSession.TextOf("TextTime"));
         Assert.Equal(5, Played("clockCountDown"));
+        Assert.Contains("ButtonRestart is not interactable", game.Do("click ButtonPause", "wait 0.6", "click ButtonRestart"));
     }
 
     [Fact]
