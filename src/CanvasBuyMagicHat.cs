@@ -14,6 +14,7 @@ public class CanvasBuyMagicHat : CanvasGame {
 	}
 
 	public void ButtonBuyMagicHat() {			
+		GlobalServices.shareInstance.inAppPurchaser.Buy3MagicHats();
 	}
 
 	public void ButtonNoAds() {

@@ -25,6 +25,20 @@ public class Purchaser : MonoBehaviour {
 	}
 
 	void BuyProductID(string productId) {
+		Billing.Store.Purchase(productId, (id, paid) => {
+			if (!paid) {
+				return;
+			}
+			if (id == VersionConfig.KEY_IP_REMOVE_ADS) {
+				RemoveAds();
+			} else if (id == VersionConfig.KEY_IP_3_MAGIC_HATS) {
+				if (GameData.GetSharedGamedata().isHex) {
+					GameControllerHex.sharedGameController.BuyMagicHat();
+				} else {
+					GameController.sharedGameController.BuyMagicHat();
+				}
+			}
+		});
 	}
 
 	public void RestorePurchases (){
@@ -32,6 +46,7 @@ public class Purchaser : MonoBehaviour {
 
 	void RemoveAds () {
 		didRestore = true;
+		GameData.GetSharedGamedata().isAdmobEnable = false;
 		GameObject admob = GameObject.Find("Admob");
 		GameObject prefab	=	Resources.Load("Prefab/CanvasDidRemoveAds") as GameObject;
 		GameObject.Instantiate (prefab);
