@@ -162,7 +162,7 @@ public class MenuTests : IDisposable
     public void SkinChoiceTintsItsButtonsDarkensTheChosenOneAndStoresIt()
     {
         using var game = new GameSession();
-        game.Do("click ButtonSettings", "wait 0.5", "click ButtonSelectSkin", "wait 0.1");
+        game.Do("click ButtonMoreSettings", "wait 0.5", "click ButtonSelectSkin", "wait 0.1");
         Assert.Equal(ThemeModeController.tileColors[1], GameSession.Find<Image>("Shape1").color);
         game.Do("click ButtonSkin2");
         Assert.Equal(Utilities.getColorFromRGB(100, 100, 100), GameSession.Find<Image>("ButtonSkin2").color);
