@@ -99,6 +99,16 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
+    public void PaidHatsGoToTheHexGameWhenThatIsTheOneRunning()
+    {
+        using var game = new GameSession();
+        GameData.GetSharedGamedata().numMagicHat = 0;
+        store.paid = true;
+        game.Do("click ButtonPlayHex", "wait 0.6", "click ButtonClassic", "wait 1", "drag -2.4 -4.9 2.6 4.2", "wait 0.6", "click ButtonBuyMagicHat");
+        Assert.Equal("3", GameSession.TextOf("TextNumMagicHat"));
+    }
+
+    [Fact]
     public void RateAndMoreOpenTheStorePage()
     {
         using var game = new GameSession();
