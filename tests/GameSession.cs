@@ -22,6 +22,7 @@ public sealed class GameSession : IDisposable
         DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         typeof(GameData).GetField("sharedGameData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         typeof(ProgressData).GetField("sharedProgressData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Purchaser.didRestore = false;
         UnityEngine.Random.InitState(seed);
         Engine.LogToConsole = false;
         runner = new CommandRunner(output);
