@@ -115,8 +115,8 @@ public class BlockHex : MonoBehaviour
 
 
         Hex[] hexInfo = blockInfo.points;
-        // shapeIndex can be replaced through ref; it is written back so blockInfo and the tiles
-        // agree.
+        // A new block's shapeIndex is replaced through ref (a restored one keeps its own); it is
+        // written back so blockInfo and the tiles agree.
         Sprite tileSprite = info != null ? GlobalServices.shareInstance.getSpriteBlock(shapeIndex) : GlobalServices.shareInstance.getSpriteBlock(ref shapeIndex);
         blockInfo.shapeIndex = shapeIndex;
         foreach (Hex h in hexInfo)
