@@ -18,8 +18,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 
         public static bool operator ==(Vector2 a, Vector2 b)
         {
@@ -51,31 +49,6 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-        }
-
-        public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)System.Math.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized
         {
@@ -89,7 +62,6 @@ namespace UnityEngine
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
             new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -168,32 +140,6 @@ namespace UnityEngine
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            float wa, wb;
-            if (dot > 0.9995f)
-            {
-                wa = 1f - t;
-                wb = t;
-            }
-            else
-            {
-                double theta = System.Math.Acos(dot), sin = System.Math.Sin(theta);
-                wa = (float)(System.Math.Sin((1 - t) * theta) / sin);
-                wb = (float)(System.Math.Sin(t * theta) / sin);
-            }
-            var r = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-            float len = (float)System.Math.Sqrt(r.x * r.x + r.y * r.y + r.z * r.z + r.w * r.w);
-            return len > 0f ? new Quaternion(r.x / len, r.y / len, r.z / len, r.w / len) : identity;
-        }
-
         public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
             l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
             l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
@@ -234,11 +180,7 @@ namespace UnityEngine
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -246,12 +188,8 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
         public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
         public static Color operator *(float d, Color a) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
 
         public static bool operator ==(Color l, Color r)
         {
@@ -282,63 +220,15 @@ namespace UnityEngine
 
     public struct Rect
     {
-        private float m_XMin, m_YMin, m_Width, m_Height;
+        public float x, y, width, height;
 
         public Rect(float x, float y, float width, float height)
         {
-            m_XMin = x; m_YMin = y; m_Width = width; m_Height = height;
-        }
-        public Rect(Vector2 position, Vector2 size)
-        {
-            m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y;
+            this.x = x; this.y = y; this.width = width; this.height = height;
         }
 
-        public float x { get => m_XMin; set => m_XMin = value; }
-        public float y { get => m_YMin; set => m_YMin = value; }
-        public float width { get => m_Width; set => m_Width = value; }
-        public float height { get => m_Height; set => m_Height = value; }
-
-        public Vector2 position
-        {
-            get => new Vector2(m_XMin, m_YMin);
-            set { m_XMin = value.x; m_YMin = value.y; }
-        }
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set { m_Width = value.x; m_Height = value.y; }
-        }
-        public Vector2 center
-        {
-            get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-        }
-        public Vector2 min
-        {
-            get => new Vector2(xMin, yMin);
-            set { xMin = value.x; yMin = value.y; }
-        }
-        public Vector2 max
-        {
-            get => new Vector2(xMax, yMax);
-            set { xMax = value.x; yMax = value.y; }
-        }
-
-        public float xMin
-        {
-            get => m_XMin;
-            set { float oldMax = xMax; m_XMin = value; m_Width = oldMax - m_XMin; }
-        }
-        public float yMin
-        {
-            get => m_YMin;
-            set { float oldMax = yMax; m_YMin = value; m_Height = oldMax - m_YMin; }
-        }
-        public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
-        public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
-
-        public bool Contains(Vector2 point) =>
-            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+        public Vector2 size => new Vector2(width, height);
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture,
             "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
@@ -346,25 +236,16 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        private Vector3 m_Center, m_Extents;
+        public Vector3 center, size;
 
         public Bounds(Vector3 center, Vector3 size)
         {
-            m_Center = center;
-            m_Extents = size * 0.5f;
+            this.center = center;
+            this.size = size;
         }
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
-
-        private void SetMinMax(Vector3 mn, Vector3 mx)
-        {
-            m_Extents = (mx - mn) * 0.5f;
-            m_Center = mn + m_Extents;
-        }
+        public Vector3 min => center - size * 0.5f;
+        public Vector3 max => center + size * 0.5f;
 
         public bool Contains(Vector3 point)
         {
@@ -374,90 +255,37 @@ namespace UnityEngine
                 && point.z >= mn.z && point.z <= mx.z;
         }
 
-        public void Encapsulate(Vector3 point)
-        {
-            Vector3 mn = min, mx = max;
-            SetMinMax(
-                new Vector3(Mathf.Min(mn.x, point.x), Mathf.Min(mn.y, point.y), Mathf.Min(mn.z, point.z)),
-                new Vector3(Mathf.Max(mx.x, point.x), Mathf.Max(mx.y, point.y), Mathf.Max(mx.z, point.z)));
-        }
-
-        public override string ToString() =>
-            string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
+        public override string ToString() => string.Format("Center: {0}, Size: {1}", center, size);
     }
 
     public static class Mathf
     {
         public const float PI = (float)System.Math.PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => System.Math.Abs(f);
         public static int Abs(int value) => System.Math.Abs(value);
         public static float Floor(float f) => (float)System.Math.Floor(f);
         public static int FloorToInt(float f) => (int)System.Math.Floor(f);
-        public static float Ceil(float f) => (float)System.Math.Ceiling(f);
-        public static int CeilToInt(float f) => (int)System.Math.Ceiling(f);
-        public static float Round(float f) => (float)System.Math.Round(f);
         public static int RoundToInt(float f) => (int)System.Math.Round(f);
         public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
         public static float Sin(float f) => (float)System.Math.Sin(f);
         public static float Cos(float f) => (float)System.Math.Cos(f);
-        public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
         public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
 
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
     }
 
     public static class Random
