@@ -57,7 +57,6 @@ namespace UnityEngine
     {
         public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
     }
 
     public class ParticleSystem : Component
@@ -104,8 +103,6 @@ namespace UnityEngine
             played.Add(clip);
         }
 
-        public void Stop() => isPlaying = false;
-
         public void PlayOneShot(AudioClip oneShot)
         {
             if (base.enabled) played.Add(oneShot);
@@ -115,7 +112,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 6.4f;
-        public bool orthographic = true;
         public Color backgroundColor = Color.black;
 
         public float aspect => (float)Screen.width / Screen.height;
@@ -149,9 +145,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
-        public Transform transform => collider?.transform;
     }
 
     public class Collider : Component
@@ -195,21 +188,16 @@ namespace UnityEngine
                 }
             if (hits.Count == 0) return false;
             var best = hits.OrderBy(h => h.distance).ThenBy(h => h.offCentre).First();
-            hit = new RaycastHit { collider = best.box, distance = best.distance, point = ray.origin + ray.direction * best.distance };
+            hit = new RaycastHit { collider = best.box };
             return true;
         }
     }
 
-    /// <summary>Immediate-mode GUI: labels are kept in shown, and no button is ever pressed.</summary>
+    /// <summary>Immediate-mode GUI: nothing is drawn, so no button is ever pressed.</summary>
     public static class GUILayout
     {
-        public static readonly List<string> shown = new List<string>();
-        public static void Label(string text) => shown.Add(text);
-        public static bool Button(string text)
-        {
-            shown.Add(text);
-            return false;
-        }
+        public static void Label(string text) { }
+        public static bool Button(string text) => false;
         public static void BeginHorizontal() { }
         public static void EndHorizontal() { }
     }

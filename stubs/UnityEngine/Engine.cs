@@ -296,7 +296,6 @@ namespace UnityEngine
     {
         public static float deltaTime => 1f / 60f;
         public static float time => Engine.frame / 60f;
-        public static int frameCount => Engine.frame;
     }
 
     public static class Screen
@@ -366,14 +365,10 @@ namespace UnityEngine
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
-        public static float GetFloat(string key) =>
-            Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : 0f;
         public static string GetString(string key) =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : "";
         public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
-        public static void SetFloat(string key, float value) => Values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value);
-        public static void DeleteKey(string key) => Values.Remove(key);
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 

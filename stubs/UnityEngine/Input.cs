@@ -10,9 +10,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -53,7 +51,7 @@ namespace UnityEngine
             if (!pressed && !wasPressed) { currentTouches = new Touch[0]; return; }
             TouchPhase phase = !wasPressed ? TouchPhase.Began : !pressed ? TouchPhase.Ended
                 : pointer == last ? TouchPhase.Stationary : TouchPhase.Moved;
-            currentTouches = new[] { new Touch { position = pointer, deltaPosition = pointer - last, phase = phase } };
+            currentTouches = new[] { new Touch { position = pointer, phase = phase } };
         }
 
         public static Vector3 mousePosition => pointer;

@@ -52,10 +52,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => Activator.CreateInstance<T>();
-    }
+
+
+    public class ScriptableObject : Object { }
 
     public sealed class GameObject : Object
     {
@@ -149,7 +148,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (var go in Engine.LiveObjects())
-                if (go.activeInHierarchy && (go.name == name || (name.Contains("/") && go.transform.Path().EndsWith(name))))
+                if (go.activeInHierarchy && go.name == name)
                     return go;
             return null;
         }
@@ -226,19 +225,12 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == (object)this) c.done = true;
-        }
-
         public void Invoke(string methodName, float time) =>
             invocations.Add(new Invocation { method = methodName, time = Time.time + time, repeat = -1 });
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             invocations.Add(new Invocation { method = methodName, time = Time.time + time, repeat = repeatRate });
 
-        public void CancelInvoke() => invocations.Clear();
         public void CancelInvoke(string methodName) => invocations.RemoveAll(i => i.method == methodName);
         public bool IsInvoking(string methodName) => invocations.Any(i => i.method == methodName);
     }
