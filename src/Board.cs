@@ -374,7 +374,8 @@ public class Board : MonoBehaviour {
 				bombGenerateCount = 0;
 				GameObject fillTile = RandomOneFilledTile ();
 				
-				fillTile.GetComponent<Tile>().SetHaveBomb();
+				if (fillTile)
+					fillTile.GetComponent<Tile>().SetHaveBomb();
 			}
 		}
 		
@@ -385,6 +386,12 @@ public class Board : MonoBehaviour {
 		int i = 0;
 		int j = 0;
 		GameObject filledTile = null;
+		bool haveFreeTile = false;
+		foreach (GameObject tile in matrixFill)
+			if (tile && !tile.GetComponent<Tile>().isHaveBomb)
+				haveFreeTile = true;
+		if (!haveFreeTile)
+			return null;
 		do {
 			i = Random.Range (0, matrixFill.GetLength (0));
 			j = Random.Range (0, matrixFill.GetLength (1));

@@ -288,7 +288,8 @@ public class BoardHex : MonoBehaviour {
 				if (bombGenerateCount == 5) {
 					bombGenerateCount = 0;
 					GameObject go = RandomOneFilledTile ();
-					go.GetComponent<TileHex>().SetHaveBomb();
+					if (go)
+						go.GetComponent<TileHex>().SetHaveBomb();
 				}
 			}
 		}
@@ -298,6 +299,12 @@ public class BoardHex : MonoBehaviour {
 
 	public GameObject RandomOneFilledTile() {
 		GameObject tile;
+		bool haveFreeTile = false;
+		foreach (GameObject filledTile in hexMatrixFill)
+			if (filledTile && !filledTile.GetComponent<TileHex> ().isHaveBomb)
+				haveFreeTile = true;
+		if (!haveFreeTile)
+			return null;
 		do {
 			int q = Random.Range (-N, N + 1);
 			int r1 = Mathf.Max (-N, -q - N);
@@ -322,7 +329,7 @@ public class BoardHex : MonoBehaviour {
 			int boarderNew = N + (scrBlock.blockInfo.N)/2;
 			for (int q = -boarderNew; q <= boarderNew; q ++) {
 				int r1 = Mathf.Max (-boarderNew, -q - boarderNew);
-				int r2 = Mathf.Min (N, -q + boarderNew);
+				int r2 = Mathf.Min (boarderNew, -q + boarderNew);
 				for (int r = r1; r <= r2; r ++) {
 					int s = -q - r;
 					Hex hex = new Hex (q, r, s);

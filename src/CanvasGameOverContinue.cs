@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class CanvasGameOverContinue : CanvasGameOver
 {
+	private bool isGameOver;
+
 	public override void Start()
 	{
 		// force to diasble ads
@@ -17,6 +19,7 @@ public class CanvasGameOverContinue : CanvasGameOver
 
 	public void ButtonNo()
 	{
+		isGameOver = true;
 		HidePanelMain();
 		if (GameData.GetSharedGamedata().isHex)
 		{
@@ -27,6 +30,14 @@ public class CanvasGameOverContinue : CanvasGameOver
 		print("Ahihi 3");
 			GameController.sharedGameController.GameOver(false);
 		}
+	}
+
+	public override void DidHidePanelMain()
+	{
+		if (isGameOver)
+			GameObject.Destroy(this.gameObject);
+		else
+			base.DidHidePanelMain();
 	}
 
 	public void ButtonUseMagicHat()

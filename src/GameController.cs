@@ -355,6 +355,7 @@ public class GameController : MonoBehaviour {
         UpdateBestScoreText();
         bombCanvas.gameObject.SetActive(true);
         boardMono.Reset();
+        DisableBlockHint();
         blockList.GetComponent<BlockList>().Reset();
 
         gameState          = GameState.Playing;

@@ -170,6 +170,13 @@ public class GameControllerHex : MonoBehaviour {
             boardMono.InitBoard(admobHeight, null);
             blockList.GetComponent<BlockListHex>().RandomBlocks(null);
         }
+        string tutorialKeyName = "ShowTutorial" + (int)gameMode + gameData.isHex;
+        if (PlayerPrefs.GetInt(tutorialKeyName) == 1) {
+            if (gameMode != GameController.GameMode.Classic) {
+                Instantiate(GlobalServices.shareInstance.canvasTutorialPrefab);
+            }
+            PlayerPrefs.SetInt(tutorialKeyName, 0);
+        }
     }
 
     public GameProgressHex GetGameProgress() {
@@ -245,6 +252,7 @@ public class GameControllerHex : MonoBehaviour {
 		UpdateBestScoreText();
 
 		board.GetComponent<BoardHex>().Reset();
+		DisableBlockHint();
 		blockList.GetComponent<BlockListHex>().Reset();
 
 		gameState = GameController.GameState.Playing;

@@ -118,6 +118,17 @@ public class HexBoardTests
     }
 
     [Fact]
+    public void AFifthPlacementThatEmptiesTheBoardPutsNoBombAndCountsTheBonus()
+    {
+        Hex[] line = Cells.Where(h => h.r == 0).ToArray();
+        GameProgressHex saved = Saved(0, line.Skip(1).ToArray(), One, One, One);
+        saved.bombGenerateCount = 4;
+        using var game = Play("Bomb", saved);
+        game.Do(DragTo(Block(0), line[0]), "wait 5");
+        Assert.Equal(("1011", "", GameController.GameState.Playing), (Text("TextPointsScored"), Filled(), GameControllerHex.gameState));
+    }
+
+    [Fact]
     public void ARotateButtonTurnsItsBlockBySixtyDegreesWithTheTilesOnTheirPoints()
     {
         using var game = Play("Rotate");
@@ -154,6 +165,16 @@ public class HexBoardTests
         Assert.NotEmpty(Filled());
         game.Do("click ButtonPause", "wait 1", "click ButtonHome", "wait 1");
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ARestartWhileABlockPulsesLeavesTheNewGameItsHint()
+    {
+        static string scales() => string.Join(",", Blocks.Cast<GameObject>().Select(b => b.transform.localScale));
+        using var game = Play("Classic");
+        game.Do("wait 10.5", "click ButtonPause", "wait 1", "click ButtonRestart", "wait 1");
+        string still = scales();
+        Assert.NotEqual(still, game.Do("wait 10.8") + scales());
     }
 
     [Fact]
@@ -246,5 +267,14 @@ public class HexBoardTests
         using var game = Play(mode, Saved(0, Cells.Except(holes).ToArray(), lineOfFour));
         Assert.Equal(over, Board.CheckGameOver() == null);
         Assert.Equal(over, game.Do("show CanvasGameOverUseHat").Length > 0);
+    }
+
+    [Fact]
+    public void ABlockThatFitsOnlyAlongTheTopRowIsNoGameOver()
+    {
+        Hex[] topRowI = { H(2, -1), H(1, -1), H(0, -1), H(-1, -1) };
+        using var game = Play("Classic", Saved(0, Cells.Where(h => h.r != 4).ToArray(), topRowI));
+        Assert.NotNull(Board.CheckGameOver());
+        Assert.Empty(game.Do("show CanvasGameOverUseHat"));
     }
 }

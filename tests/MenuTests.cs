@@ -150,6 +150,9 @@ public class MenuTests : IDisposable
         game.Do("click ButtonOk", "wait 1");
         game.Do(bombGame);
         Assert.Null(GameSession.Find("CanvasTutorial(Clone)"));
+        game.Do(BackToMenu.Concat(new[] { "click ButtonPlayHex", "wait 0.6", "click ButtonBomb", "wait 1" }).ToArray());
+        Assert.Equal("tutorial_bomb_hex", GameSession.Find<Image>("ImageTutorial").sprite.name);
+        game.Do("click ButtonOk", "wait 1");
         game.Do(BackToMenu.Append("click ButtonPlayDoubleCross").Append("wait 1").ToArray());
         Assert.NotNull(GameSession.Find("CanvasTutorialDoubleCross(Clone)"));
     }

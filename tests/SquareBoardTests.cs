@@ -159,6 +159,7 @@ public class SquareBoardTests
         Assert.Equal("2", TextOf("TextNumMagicHat"));
         game.Do(DropAnywhere(Blocks.Single(b => b.getPointScrored() == 1)), "wait 1", "click ButtonNo", "wait 1");
         Assert.Contains("CanvasGameOver(Clone) ", game.Do("show CanvasGameOver"));
+        Assert.NotEqual(State.Playing, GameController.gameState);
         Assert.Equal("1", TextOf("TextFinalPoints"));
         Assert.Empty(game.Do("click ButtonRestart", "wait 1", "show CanvasGameOver"));
         Assert.Equal(0, FilledCells);
@@ -254,6 +255,15 @@ public class SquareBoardTests
     }
 
     [Fact]
+    public void ARestartWhileABlockPulsesLeavesTheNewGameItsHint()
+    {
+        using var game = Play("ButtonClassic");
+        game.Do("wait 10.5", "click ButtonPause", "wait 1", "click ButtonRestart", "wait 1");
+        string still = string.Join(",", Blocks.Select(b => b.transform.localScale));
+        Assert.NotEqual(still, game.Do("wait 10.5") + string.Join(",", Blocks.Select(b => b.transform.localScale)));
+    }
+
+    [Fact]
     public void Job10_PauseResumesRestartsOrGoesHome()
     {
         using var game = Play("ButtonClassic");
@@ -330,6 +340,18 @@ public class SquareBoardTests
         game.Do("click ButtonPlayDoubleCross", "wait 1");
         Assert.Equal(points, ClearLines(cols, rows, 0, dots));
         Assert.Equal(cols > 0 && rows > 0, FilledCells == 0);
+    }
+
+    [Fact]
+    public void AFifthPlacementThatEmptiesTheBoardPutsNoBombAndPlayGoesOn()
+    {
+        using var game = Play("ButtonBomb");
+        Board.bombGenerateCount = 4;
+        Block block = Blocks[0];
+        int w = block.matrix.GetLength(0), h = block.matrix.GetLength(1);
+        FillWhere((i, j) => (i < w || j < h) && !(i < w && j < h && block.matrix[i, j] != null));
+        game.Do(Put(block, 0, 0), "wait 5");
+        Assert.Equal((0, State.Playing), (FilledCells, GameController.gameState));
     }
 
     [Fact]
