@@ -34,6 +34,12 @@ public class CanvasMainMenuPopUp : MonoBehaviour
         }
     }
 
+    public void ButtonSelectSkin()
+    {
+        GameObject prefabObj = Resources.Load("Prefab/" + "CanvasSelectSkin") as GameObject;
+        Instantiate(prefabObj);
+    }
+
     public void ButtonFacebook()
     {
 		

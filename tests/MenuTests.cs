@@ -182,8 +182,10 @@ public class MenuTests : IDisposable
         Assert.Equal(Utilities.getColorFromRGB(160, 160, 160), GameSession.Find<Image>("ButtonSkin0").color);
         Assert.Equal(2, PlayerPrefs.GetInt("key_skin_index"));
         game.Do("click ButtonBack");
-        Assert.Null(GameSession.Find("CanvasSelectSkin"));
+        Assert.Null(GameSession.Find("CanvasSelectSkin(Clone)"));
         Assert.NotNull(GameSession.Find("PanelButtons"));
+        game.Do("click ButtonSelectSkin", "wait 0.1");
+        Assert.NotNull(GameSession.Find("CanvasSelectSkin(Clone)"));
     }
 
     [Fact]

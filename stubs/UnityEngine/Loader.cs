@@ -2,9 +2,8 @@
 // prefab and scene files: one object tree a file (name, tag, active, position, scale, rotation,
 // components, children). A field value is converted to the field's declared type; an object
 // reference is the name of an object in the same file or "Prefab/X"; a Button's onClick lists
-// persistent calls "Type.Method(argument)" ("Name:Type.Method(argument)" aims at the object Name,
-// e.g. "Panel:GameObject.SetActive(true)"). In a scene file the top object stands for the scene
-// and its children are the scene's root objects.
+// persistent calls "Type.Method(argument)", aimed at the first component of that type in the file.
+// In a scene file the top object stands for the scene and its children are the scene's root objects.
 #nullable disable
 using System;
 using System.Collections;
@@ -148,16 +147,12 @@ namespace UnityEngine
             foreach (var call in calls.EnumerateArray())
             {
                 string text = call.GetString();
-                int colon = text.IndexOf(':');
-                string objectName = colon < 0 ? null : text.Substring(0, colon);
-                text = text.Substring(colon + 1);
                 int dot = text.IndexOf('.'), open = text.IndexOf('(');
                 string typeName = text.Substring(0, dot);
                 string method = open < 0 ? text.Substring(dot + 1) : text.Substring(dot + 1, open - dot - 1);
                 string argument = open < 0 ? null : text.Substring(open + 1, text.Length - open - 2);
-                Type type = typeName == "GameObject" ? typeof(GameObject) : Engine.FindType(typeName);
-                Object target = objectName != null ? Reference(objectName, type)
-                    : created.SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType) ?? throw new InvalidDataException(file + ": no " + typeName + " for " + text);
+                Type type = Engine.FindType(typeName);
+                Object target = created.SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType) ?? throw new InvalidDataException(file + ": no " + typeName + " for " + text);
                 e.AddPersistentCall(target, method, argument);
             }
             return e;
