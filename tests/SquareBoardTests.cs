@@ -25,6 +25,7 @@ public class SquareBoardTests
     static string Progress(GameSession game) =>
         string.Join(",", Board.matrixFill.Cast<GameObject>().Select(t => t ? t.tag : "-")) + game.Do("show BlockList", "show TextPointsScored");
     static string Score => TextOf("TextPointsScored");
+    static string Scales => string.Join(",", Blocks.Select(b => b.transform.localScale));
     static GameData Data => GameData.GetSharedGamedata();
     static string Drag(Vector3 from, float x, float y) => FormattableString.Invariant($"drag {from.x} {from.y} {x} {y}");
 
@@ -246,12 +247,11 @@ public class SquareBoardTests
     public void Job9_AfterTenIdleSecondsABlockPulsesUntilOneIsTouched()
     {
         using var game = Play("ButtonClassic");
-        Func<string> scales = () => string.Join(",", Blocks.Select(b => b.transform.localScale));
-        string still = scales();
-        Assert.Equal(still, game.Do("wait 9") + scales());
-        Assert.NotEqual(still, game.Do("wait 1.5") + scales());
+        string still = Scales;
+        Assert.Equal(still, game.Do("wait 9") + Scales);
+        Assert.NotEqual(still, game.Do("wait 1.5") + Scales);
         Vector3 p = Blocks[1].transform.position;
-        Assert.Equal(still, game.Do(Drag(p, p.x, p.y), "wait 1") + scales());
+        Assert.Equal(still, game.Do(Drag(p, p.x, p.y), "wait 1") + Scales);
     }
 
     [Fact]
@@ -259,8 +259,8 @@ public class SquareBoardTests
     {
         using var game = Play("ButtonClassic");
         game.Do("wait 10.5", "click ButtonPause", "wait 1", "click ButtonRestart", "wait 1");
-        string still = string.Join(",", Blocks.Select(b => b.transform.localScale));
-        Assert.NotEqual(still, game.Do("wait 10.5") + string.Join(",", Blocks.Select(b => b.transform.localScale)));
+        string still = Scales;
+        Assert.NotEqual(still, game.Do("wait 10.5") + Scales);
     }
 
     [Fact]
