@@ -112,6 +112,8 @@ public class Utilities : MonoBehaviour {
             currentTime += Time.deltaTime;
         }
 
+        text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
+
         yield break;
     }
 
@@ -133,6 +135,8 @@ public class Utilities : MonoBehaviour {
             image.color = new Color(image.color.r, image.color.g, image.color.b, alpha);
             currentTime += Time.deltaTime;
         }
+
+        image.color = new Color(image.color.r, image.color.g, image.color.b, 0f);
 
         yield break;
     }
