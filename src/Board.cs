@@ -508,6 +508,9 @@ public class Board : MonoBehaviour {
 			int tempI = (int)topLeftIndex.x;
 			for (int j = 0; j < matrixFill.GetLength (0); j++) {
 				GameObject fillTile = matrixFill[j ,i];
+				if(fillTile.tag == "Destroyed"){
+					continue;
+				}
 				if(fillTile.tag == "TileIce"){
 					haveIce = true;
 				}

@@ -449,6 +449,9 @@ public class BoardHex : MonoBehaviour {
 						Debug.Log ("timeScale * " + scale);
 
 						GameObject objDes = Utilities.GetHexMatrixValue (hexMatrixFill, N, hexObj);
+						if (objDes.tag == "Destroyed") {
+							continue;
+						}
 
 						Hashtable hash = new Hashtable ();
 						hash.Add ("Tile", objDes);
@@ -505,6 +508,9 @@ public class BoardHex : MonoBehaviour {
 						Debug.Log ("timeScale * " + scale);
 
 						GameObject objDes = Utilities.GetHexMatrixValue (hexMatrixFill, N, hexObj);
+						if (objDes.tag == "Destroyed") {
+							continue;
+						}
 						Hashtable hash = new Hashtable ();
 						hash.Add ("Tile", objDes);
 
@@ -559,6 +565,9 @@ public class BoardHex : MonoBehaviour {
 						Debug.Log ("timeScale * " + scale);
 
 						GameObject objDes = Utilities.GetHexMatrixValue (hexMatrixFill, N, hexObj);
+						if (objDes.tag == "Destroyed") {
+							continue;
+						}
 						Hashtable hash = new Hashtable ();
 						hash.Add ("Tile", objDes);
 
