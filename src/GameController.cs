@@ -1135,7 +1135,7 @@ public class GameController : MonoBehaviour {
 
     private void DidRunAnimationAddBonusPoints()
     {        
-        isRunningAddMagicHatEffect = false;
+        isRunningAddMagicHatEffect = panelNumHatAdd != null;
         Destroy(panelBoardCleared);
     }
 

@@ -921,7 +921,7 @@ public class GameControllerHex : MonoBehaviour {
 
     private void DidRunAnimationAddBonusPoints()
     {
-        isRunningAddMagicHatEffect = false;
+        isRunningAddMagicHatEffect = panelNumHatAdd != null;
         Destroy(panelBoardCleared);
     }
     #endregion
