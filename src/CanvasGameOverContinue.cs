@@ -56,6 +56,13 @@ public class CanvasGameOverContinue : CanvasGameOver
 	public void ButtonWatchVideo()
 	{
 		HidePanelMain();
-        Advertisements.Instance.ShowRewardedVideo(GameControllerHex.sharedGameController.CallbackVideo);
+		if (GameData.GetSharedGamedata().isHex)
+		{
+			Advertisements.Instance.ShowRewardedVideo(GameControllerHex.sharedGameController.CallbackVideo);
+		}
+		else
+		{
+			Advertisements.Instance.ShowRewardedVideo(GameController.sharedGameController.CallbackVideo);
+		}
     }
 }

@@ -342,6 +342,15 @@ public class GameController : MonoBehaviour {
         UpdateNumMagicHatText();
     }
 
+    public void CallbackVideo(bool param)
+    {
+        if (param)
+        {
+            gameData.numMagicHat += 3;
+            UpdateNumMagicHatText();
+        }
+    }
+
     public void RestartGame()
     {
         isRunningEffect    = false;
@@ -990,6 +999,7 @@ public class GameController : MonoBehaviour {
                     {
                         int numHatAdded = numHat - currentNumHatAdded;
                         currentNumHatAdded = numHat;
+                        gameData.numMagicHat += numHatAdded;
                         StartCoroutine(RunAnimationAddMagicHat(numHatAdded, runTime + 0.5f));
                     }
                 }
@@ -1115,7 +1125,6 @@ public class GameController : MonoBehaviour {
         iTween.ScaleFrom(textNumMagicHat.gameObject, iTween.Hash("scale", new Vector3(1.5f, 1.5f, 1.5f), "delay", 0f, "time", 1.5f, "easeType", iTween.EaseType.easeOutElastic));
         Destroy(panelNumHatAdd);
 
-        gameData.numMagicHat++;
         UpdateNumMagicHatText();
         particleMagicHatApply.GetComponent<ParticleSystem>().Play();
         isRunningAddMagicHatEffect = false;

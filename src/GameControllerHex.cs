@@ -558,6 +558,7 @@ public class GameControllerHex : MonoBehaviour {
 									&& currentNumHatCompensate > currentNumHatAdded) {
 									int numHatCompensateToAdd = currentNumHatCompensate - currentNumHatAdded;
 									currentNumHatAdded = currentNumHatCompensate;
+									gameData.numMagicHat += numHatCompensateToAdd;
 
 									StartCoroutine(RunAnimationAddMagicHat(numHatCompensateToAdd, additionalTime + 0.5f));
 								}
@@ -738,6 +739,7 @@ public class GameControllerHex : MonoBehaviour {
                                 && currentNumHatCompensate > currentNumHatAdded) {
                                 int numHatCompensateToAdd = currentNumHatCompensate - currentNumHatAdded;
                                 currentNumHatAdded = currentNumHatCompensate;
+                                gameData.numMagicHat += numHatCompensateToAdd;
 
                                 StartCoroutine(RunAnimationAddMagicHat(numHatCompensateToAdd, additionalTime + 0.5f));
                             }
@@ -901,7 +903,6 @@ public class GameControllerHex : MonoBehaviour {
         AudioManager.PlaySound(AudioManager.Instance().newMagicHat);
         iTween.ScaleFrom(textNumMagicHat.gameObject, iTween.Hash("scale", new Vector3(1.5f, 1.5f, 1.5f), "delay", 0f, "time", 1.5f, "easeType", iTween.EaseType.easeOutElastic));
         Destroy(panelNumHatAdd);
-        gameData.numMagicHat++;
 		UpdateNumMagicHatText();
 		particleMagicHatApply.GetComponent<ParticleSystem>().Play();
 

@@ -89,11 +89,11 @@ public class HexBoardTests
     public void ThreeLinesAndABombClearedScoreTheTableTheBombAndTheEmptyBoardBonus()
     {
         Hex[] lines = Cells.Where(h => (h.q == 0 || h.r == 0 || h.s == 0) && h.q != h.r).ToArray();
-        GameProgressHex saved = Saved(0, lines, One, One, One);
+        GameProgressHex saved = Saved(900, lines, One, One, One);
         Utilities.GetHexMatrixValue(saved.matrix, 4, H(0, 2)).bombCount = 5;
         using var game = Play("Bomb", saved);
         game.Do(DragTo(Block(0), H(0, 0)), "wait 5");
-        Assert.Equal(((60 + 1 + 50 + 1000).ToString(), "", "4"), (Text("TextPointsScored"), Filled(), Text("TextNumMagicHat")));
+        Assert.Equal(((900 + 60 + 1 + 50 + 1000).ToString(), "", "5"), (Text("TextPointsScored"), Filled(), Text("TextNumMagicHat")));
     }
 
     [Fact]
@@ -149,14 +149,15 @@ public class HexBoardTests
     public void WhenNoBlockFitsTheHatIsOfferedThenTheGameEndsWithTheModesBestAndRestartHomeAndPauseWork()
     {
         Hex[] holes = Cells.Where(h => (h.q - h.r) % 3 == 0).ToArray();
-        using var game = Play("Classic", Saved(40, Cells.Except(holes).ToArray(), One, new BlockL().points, new BlockT().points));
+        using var game = Play("Classic", Saved(999, Cells.Except(holes).ToArray(), One, new BlockL().points, new BlockT().points));
+        Data.numMagicHat = 0;
         game.Do(DragTo(Block(0), H(0, 0)), "wait 1");
         Assert.Contains("CanvasGameOverUseHat", game.Do("show CanvasGameOverUseHat"));
         game.Do("click ButtonNo", "wait 2");
-        Assert.Equal("41", Text("TextFinalPoints"));
-        Assert.Equal((41, 0, 0), (Data.bestScoredHex, Data.bestScoredBombHex, Data.bestScoredRotateHex));
+        Assert.Equal("1000", Text("TextFinalPoints"));
+        Assert.Equal((1000, 0, 0), (Data.bestScoredHex, Data.bestScoredBombHex, Data.bestScoredRotateHex));
         game.Do("click ButtonRestart", "wait 1");
-        Assert.Equal(("0", "41", "", 3), (Text("TextPointsScored"), Text("TextBestScore"), Filled(), Blocks.Count));
+        Assert.Equal(("0", "1000", "", 3), (Text("TextPointsScored"), Text("TextBestScore"), Filled(), Blocks.Count));
         BlockHex b = Block(0);
         Vector3 home = b.transform.position;
         game.Do("click ButtonPause", "wait 1", DragTo(b, H(0, 0)), "wait 1");

@@ -137,15 +137,16 @@ public class SquareBoardTests
     [Fact]
     public void Job3_FullLinesClearAndAnEmptiedBoardAddsTheBonus()
     {
-        using var game = Play("ButtonClassic");
+        using var game = Restore(Mode.Classic, "ButtonClassic", 990, (i, j) => null);
         Block block = Blocks[0];
-        int rows = block.matrix.GetLength(1), points = block.getPointScrored() + new[] { 0, 10, 30, 60, 100, 150 }[rows] + 1000;
+        int rows = block.matrix.GetLength(1), points = 990 + block.getPointScrored() + new[] { 0, 10, 30, 60, 100, 150 }[rows] + 1000;
         FillWhere((i, j) => j < rows && !(i < block.matrix.GetLength(0) && block.matrix[i, j]));
         game.Do(Put(block, 0, 0), "wait 1");
         Assert.Contains("PopupBoardClearedBonus", game.Do("show Popup"));
         game.Do("wait 2");
         Assert.Equal(0, FilledCells);
         Assert.Equal(points.ToString(), Score);
+        Assert.Equal("5", game.Do("wait 2") + TextOf("TextNumMagicHat"));
     }
 
     [Fact]
@@ -171,6 +172,14 @@ public class SquareBoardTests
         Assert.Contains("CanvasGameOver(Clone) ", game.Do(Put(Blocks[0], 0, 0), "wait 1", "show CanvasGameOver"));
         game.Do("click ButtonHome", "wait 1");
         Assert.Equal("MainMenuScene", Scene);
+        Play("ButtonClassic", game: game);
+        Block last = Blocks[0];
+        int w = last.matrix.GetLength(0), h = last.matrix.GetLength(1);
+        GameController.sharedGameController.pointsScored = 999;
+        FillWhere((i, j) => (Odd(i, j) || i <= w && j <= h) && !(i < w && j < h && last.matrix[i, j] != null));
+        Assert.NotEmpty(game.Do(Put(last, 0, 0), "wait 1", "show CanvasGameOverUseHat"));
+        Find<CanvasGameOverContinue>("CanvasGameOverUseHat(Clone)").ButtonWatchVideo();
+        Assert.Equal(("1", State.Playing), (game.Do("wait 3") + TextOf("TextNumMagicHat"), GameController.gameState));
     }
 
     [Fact]
