@@ -190,7 +190,7 @@ public class GameController : MonoBehaviour {
         boardMono.gameMode = gameMode;
 
         GameProgress1010 savedData = ProgressData.GetGameProgress1010();
-        if (savedData != null)
+        if (savedData != null && savedData.matrix.GetLength(0) == Board.matrixWidth)
         {
             boardMono.InitBoard(delayTime, savedData.matrix);
             boardMono.bombGenerateCount = savedData.bombGenerateCount;

@@ -308,6 +308,9 @@ public class SquareBoardTests
         using var next = Play("ButtonClassic", game: new GameSession(folder));
         Assert.Equal(5, Data.numMagicHat);
         Assert.Equal(saved, Progress(next));
+        next.Do("click ButtonPause", "wait 1", "click ButtonHome", "wait 1");
+        Play("ButtonClassic", "ButtonPlay8", next);
+        Assert.Equal(("0", 3), (Score, Blocks.Count));
     }
 
     [Fact]
