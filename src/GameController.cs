@@ -346,8 +346,7 @@ public class GameController : MonoBehaviour {
     {
         if (param)
         {
-            gameData.numMagicHat += 3;
-            UpdateNumMagicHatText();
+            BuyMagicHat();
         }
     }
 
