@@ -201,7 +201,7 @@ public class BlockHex : MonoBehaviour
     /// are rotated, then tiles are stored back in the same order so tile k stays tied to point k.
     /// Tile transforms are not moved here; the new angle is returned to the caller.
     /// </summary>
-    public int RotateBy90()
+    public int RotateBy60()
     {
         rotateDegree += 60;
         if (rotateDegree == 360)

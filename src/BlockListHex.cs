@@ -200,7 +200,7 @@ public class BlockListHex : MonoBehaviour
 
         GameControllerHex.sharedGameController.DisableBlockHint();
 
-        float angle = block.GetComponent<BlockHex>().RotateBy90();
+        float angle = block.GetComponent<BlockHex>().RotateBy60();
         iTween.RotateTo(block, iTween.Hash(new object[]{"rotation", new Vector3(0.0f, 0.0f, -angle),
             "time", 0.25f, "onComplete", "RotateBlockReal", "onCompleteParams", block, "onCompleteTarget", gameObject}));
     }

@@ -866,18 +866,18 @@ public class Board : MonoBehaviour {
 				if(lineIsCanClear == true){
 					if(listLineVerFlag[i] == null){
 						//Row
-						GameObject lineHorObj = (GameObject)GameObject.Instantiate(lineVerPrefab);
+						GameObject lineVerObj = (GameObject)GameObject.Instantiate(lineVerPrefab);
 						if(ThemeModeController.IsDayMode()){
-							lineHorObj.GetComponent<SpriteRenderer>().color = new Color(200f/255f, 200f/255f, 200f/255f, 100f/255f);
+							lineVerObj.GetComponent<SpriteRenderer>().color = new Color(200f/255f, 200f/255f, 200f/255f, 100f/255f);
 						}else{
-							lineHorObj.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 100f/255f);
+							lineVerObj.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 100f/255f);
 						}
 						
-						Vector3 scale = lineHorObj.transform.localScale;
-						lineHorObj.transform.localScale = new Vector3(tileScale,scale.y, scale.z);
-						lineHorObj.transform.position = new Vector3(matrix[i, 0].transform.position.x, 0);
-						iTween.FadeFrom(lineHorObj, iTween.Hash("alpha", 1f, "amount", 0f, "time", 0.2f,"easeType", iTween.EaseType.linear));
-						listLineVerFlag[i] = lineHorObj;
+						Vector3 scale = lineVerObj.transform.localScale;
+						lineVerObj.transform.localScale = new Vector3(tileScale,scale.y, scale.z);
+						lineVerObj.transform.position = new Vector3(matrix[i, 0].transform.position.x, 0);
+						iTween.FadeFrom(lineVerObj, iTween.Hash("alpha", 1f, "amount", 0f, "time", 0.2f,"easeType", iTween.EaseType.linear));
+						listLineVerFlag[i] = lineVerObj;
 					}
 				}else if(listLineVerFlag[i] != null){
 					RemoveLine(listLineVerFlag[i]);
@@ -895,18 +895,18 @@ public class Board : MonoBehaviour {
 				}
 				if(lineIsCanClear == true){
 					if(listLineHozFlag[i] == null){
-						GameObject lineVerObj = (GameObject)GameObject.Instantiate(lineHozPrefab);
+						GameObject lineHozObj = (GameObject)GameObject.Instantiate(lineHozPrefab);
 						
 						if(ThemeModeController.IsDayMode()){
-							lineVerObj.GetComponent<SpriteRenderer>().color = new Color(200f/255f, 200f/255f, 200f/255f, 1f);
+							lineHozObj.GetComponent<SpriteRenderer>().color = new Color(200f/255f, 200f/255f, 200f/255f, 1f);
 						}else{
-							lineVerObj.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 100f/255f);
+							lineHozObj.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 100f/255f);
 						}
-						Vector3 scale = lineVerObj.transform.localScale;
-						lineVerObj.transform.localScale = new Vector3(scale.x, tileScale, scale.z);
-						lineVerObj.transform.position = new Vector3(0, matrix[0, i].transform.position.y);
-						iTween.FadeFrom(lineVerObj, iTween.Hash("alpha", 1f, "amount", 0f, "time", 0.2f,"easeType", iTween.EaseType.linear));
-						listLineHozFlag[i] = lineVerObj;
+						Vector3 scale = lineHozObj.transform.localScale;
+						lineHozObj.transform.localScale = new Vector3(scale.x, tileScale, scale.z);
+						lineHozObj.transform.position = new Vector3(0, matrix[0, i].transform.position.y);
+						iTween.FadeFrom(lineHozObj, iTween.Hash("alpha", 1f, "amount", 0f, "time", 0.2f,"easeType", iTween.EaseType.linear));
+						listLineHozFlag[i] = lineHozObj;
 					}
 				}else if(listLineHozFlag[i] != null){
 					RemoveLine(listLineHozFlag[i]);

@@ -520,7 +520,7 @@ public class GameController : MonoBehaviour {
                     tenCountdown--;
                     AudioManager.PlaySound(AudioManager.Instance().clockCountDown);
                 }
-                Action();
+                MouseAction();
             }
             else
             {
@@ -529,13 +529,13 @@ public class GameController : MonoBehaviour {
         }
         else
         {
-            Action();
+            MouseAction();
         }
 
         
     }
 
-    private void Action()
+    private void MouseAction()
     {
         if (isRunningEffect || isRunningAddMagicHatEffect)
             return;
@@ -724,7 +724,7 @@ public class GameController : MonoBehaviour {
         }        
    }
 
-   private void Action2()
+   private void TouchAction()
     {
         if (isRunningEffect || isRunningAddMagicHatEffect)
             return;

@@ -403,12 +403,12 @@ public class GameControllerHex : MonoBehaviour {
         }
 
 		// Using input
-        Action();
+        MouseAction();
 
     }
 
 	#region Using Remote From Mobile
-	void Action2()
+	void TouchAction()
 	{
 		if (Input.touches.Length > 1) {
 			return;
@@ -593,7 +593,7 @@ public class GameControllerHex : MonoBehaviour {
 	#endregion
 	
 	#region Input Action
-	void Action()
+	void MouseAction()
 	{
 		if (Input.GetMouseButtonDown(0)) {
 			isMoved = true;
