@@ -12,8 +12,8 @@ public class AudioManager : MonoBehaviour {
 
 	public GameConfig config;
 	static AudioManager sharedInstance;
-    static AudioSource sharedAudioSouce;
-    static AudioSource sharedAudioSouceBackground;
+    static AudioSource sharedAudioSource;
+    static AudioSource sharedAudioSourceBackground;
     public AudioSource audioSource;
 
     public AudioClip musicBackground;
@@ -61,21 +61,21 @@ public class AudioManager : MonoBehaviour {
     /// </summary>
     public static AudioSource AudioSource()
     {
-        if (sharedAudioSouce == null)
+        if (sharedAudioSource == null)
         {
             GameObject audioObj = GameObject.Find("AudioManager");
             AudioSource[] listAudioSource = audioObj.GetComponents<AudioSource>();
             print(listAudioSource.Length);
-            foreach (var a_audioSource in listAudioSource)
+            foreach (var source in listAudioSource)
             {
-                if (!a_audioSource.playOnAwake)
+                if (!source.playOnAwake)
                 {
-                    sharedAudioSouce = a_audioSource;
+                    sharedAudioSource = source;
                     break;
                 }
             }
         }
-        return sharedAudioSouce;
+        return sharedAudioSource;
     }
 
     /// <summary>
@@ -84,20 +84,20 @@ public class AudioManager : MonoBehaviour {
     /// </summary>
     public static AudioSource AudioSourceBackground()
     {
-        if (sharedAudioSouceBackground == null)
+        if (sharedAudioSourceBackground == null)
         {
             GameObject audioObj = GameObject.Find("AudioManager");
             AudioSource[] listAudioSource = audioObj.GetComponents<AudioSource>();
-            foreach (var a_audioSource in listAudioSource)
+            foreach (var source in listAudioSource)
             {
-                if (a_audioSource.playOnAwake)
+                if (source.playOnAwake)
                 {
-                    sharedAudioSouceBackground = a_audioSource;
+                    sharedAudioSourceBackground = source;
                     break;
                 }
             }
         }
-        return sharedAudioSouceBackground;
+        return sharedAudioSourceBackground;
     }
     
     /// <summary>

@@ -9,8 +9,8 @@ public class AutoNativeSizeChilds : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		foreach(Transform b_transform in transform){
-            Image img = b_transform.gameObject.GetComponent<Image>();
+		foreach(Transform child in transform){
+            Image img = child.gameObject.GetComponent<Image>();
             if (img != null)
                 img.SetNativeSize();
         }

@@ -245,8 +245,8 @@ public class Block : MonoBehaviour {
     /// </summary>
     public void SetChildDragState()
     {
-        foreach (Transform b_transform in transform){
-            b_transform.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 99;
+        foreach (Transform child in transform){
+            child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 99;
         }
     }
 
@@ -255,8 +255,8 @@ public class Block : MonoBehaviour {
     /// </summary>
     public void SetChildNormalState()
     {
-        foreach (Transform b_transform in transform){
-            b_transform.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 0;
+        foreach (Transform child in transform){
+            child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 0;
         }
     }
 

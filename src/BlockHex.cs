@@ -276,15 +276,15 @@ public class BlockHex : MonoBehaviour
 
     public void SetChildDragState()
     {
-        foreach (Transform b_transform in transform){
-            b_transform.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 99;
+        foreach (Transform child in transform){
+            child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 99;
         }
     }
 
     public void SetChildNormalState()
     {
-        foreach (Transform b_transform in transform){
-            b_transform.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 0;
+        foreach (Transform child in transform){
+            child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = 0;
         }
     }
     /// <summary>

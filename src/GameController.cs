@@ -1099,18 +1099,15 @@ public class GameController : MonoBehaviour {
         AudioManager.PlaySound(AudioManager.Instance().collapseLevel3_2[0]);
        
 
-        var CpanelNumHatAddPrefab = Resources.Load<GameObject>("Prefab/PopupMagicHatAdd");
-        panelNumHatAdd = Instantiate(CpanelNumHatAddPrefab);
+        var panelNumHatAddPrefab = Resources.Load<GameObject>("Prefab/PopupMagicHatAdd");
+        panelNumHatAdd = Instantiate(panelNumHatAddPrefab);
         panelNumHatAdd.gameObject.SetActive(true);
         panelNumHatAdd.transform.localScale = Vector3.one;
-        MagicHatAdd CpanelNumHatAddMono = panelNumHatAdd.GetComponent<MagicHatAdd>();
-        CpanelNumHatAddMono.textNumHat.text = "+" + numHat.ToString();
-        CpanelNumHatAddMono.textMessage.text = "Reached " + (pointsScored / 1000) * 1000;
+        MagicHatAdd panelNumHatAddMono = panelNumHatAdd.GetComponent<MagicHatAdd>();
+        panelNumHatAddMono.textNumHat.text = "+" + numHat.ToString();
+        panelNumHatAddMono.textMessage.text = "Reached " + (pointsScored / 1000) * 1000;
 
-        Rect Cr = textPointsScored.GetComponent<RectTransform>().rect;
-        Vector3 Cpos;
-        Cpos = new Vector3(0, 0, 0);
-        panelNumHatAdd.transform.position = Cpos;
+        panelNumHatAdd.transform.position = Vector3.zero;
         panelNumHatAdd.transform.localScale = Vector3.zero;
         iTween.ScaleTo(panelNumHatAdd.gameObject, iTween.Hash("scale", Vector3.one, "time", 1, "easeType", iTween.EaseType.easeOutElastic));
         iTween.MoveTo(panelNumHatAdd.gameObject, iTween.Hash("position", magicHat.transform.position, "delay", 1.6f, "time", 0.5f, "easeType", iTween.EaseType.easeInSine, "onComplete", "DidRunAnimationAddMagicHat", "onCompleteTarget", gameObject));

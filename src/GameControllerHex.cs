@@ -888,10 +888,7 @@ public class GameControllerHex : MonoBehaviour {
 
         panelNumHatAddMono.textMessage.text = "Reached " + (pointsScored / 1000) * 1000;
 
-		Rect rect = textPointsScored.GetComponent<RectTransform>().rect;
-        Vector3 pos = Vector3.zero;
-        
-		panelNumHatAdd.transform.position = pos;
+		panelNumHatAdd.transform.position = Vector3.zero;
         panelNumHatAdd.transform.localScale = Vector3.zero;
         iTween.ScaleTo(panelNumHatAdd.gameObject, iTween.Hash("scale", Vector3.one, "time", 1f, "easeType", iTween.EaseType.easeOutElastic));
         iTween.MoveTo(panelNumHatAdd.gameObject, iTween.Hash("position", magicHat.transform.position, "delay", 1.6f, "time", 0.5f, "easeType", iTween.EaseType.easeInSine, "onComplete", "DidRunAnimationAddMagicHat", "onCompleteTarget", this.gameObject));

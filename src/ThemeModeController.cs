@@ -214,16 +214,16 @@ public class ThemeModeController : MonoBehaviour {
 		SpriteRenderer spriteRenderer	=	tileBgrObj.GetComponent <SpriteRenderer> ();
 
         Sprite[] spriteBgrs = listSpriteBgrSquare;
-        Sprite[] spriteDefats = listSpriteSquare;
+        Sprite[] spriteDefaults = listSpriteSquare;
         if (gameData.isHex) {
             spriteBgrs = listSpriteBgrHex;
-            spriteDefats = listSpriteHex;
+            spriteDefaults = listSpriteHex;
         }
         if (spriteBgrs[themeModeInt] != null) {
             spriteRenderer.sprite = spriteBgrs[themeModeInt];
             spriteRenderer.color = Color.white;
         } else {
-            spriteRenderer.sprite = spriteDefats[0];
+            spriteRenderer.sprite = spriteDefaults[0];
             spriteRenderer.color = GetBgrColor(isDay);
         }
     }
