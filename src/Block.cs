@@ -94,7 +94,7 @@ public class Block : MonoBehaviour {
                 if (shapeData[i, j] >= 1)
                 {
                     Vector3 tilePos = new Vector3(startPosX + Board.tileWidth / 2 + Board.tileWidth * i, startPosY - Board.tileHeight / 2 - Board.tileWidth * j);
-                    GameObject tile = Instantiate(tilePrefab, tilePos, gameObject.transform.rotation) as GameObject;
+                    GameObject tile = Instantiate(tilePrefab, tilePos, gameObject.transform.rotation);
                     ThemeModeController.GetTileObject(tile, shapeIndex);
                     tile.name = "Block Tile " + i + " - " + j;
                     // Instantiate placed the tile at tilePos in world space; after parenting,

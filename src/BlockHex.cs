@@ -123,7 +123,7 @@ public class BlockHex : MonoBehaviour
         {
             Hex hexItemPosition = h;
             Vector3 hexPosCenter = Layout.HexToPixel(hexLayout, hexItemPosition);
-            GameObject TileBlock = Instantiate(tilePrefab, hexPosCenter, gameObject.transform.rotation) as GameObject;
+            GameObject TileBlock = Instantiate(tilePrefab, hexPosCenter, gameObject.transform.rotation);
             TileBlock.name = "Block Tile " + hexItemPosition.q + "\t" + hexItemPosition.r + "\t" + hexItemPosition.s;
             ThemeModeController.GetTileObject(TileBlock, shapeIndex);
             TileBlock.GetComponent<TileHex>().shapeIndex = shapeIndex;
@@ -165,7 +165,7 @@ public class BlockHex : MonoBehaviour
 
         // Transparent tile at sorting order 99 whose position getCenter returns; Color.clear keeps
         // it invisible.
-        GameObject center = Instantiate(tilePrefab, Vector3.zero, gameObject.transform.rotation) as GameObject;
+        GameObject center = Instantiate(tilePrefab, Vector3.zero, gameObject.transform.rotation);
         center.GetComponent<SpriteRenderer>().sortingOrder = 99;
         ThemeModeController.GetTileObject(center, 0);
         center.transform.parent = gameObject.transform;

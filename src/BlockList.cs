@@ -99,7 +99,7 @@ public class BlockList : MonoBehaviour
                 Vector3 pos = Vector3.zero;
                 pos.x = listPointWidth * 1.5f;
 
-                GameObject blockObj = GameObject.Instantiate(blockPrefab) as GameObject;
+                GameObject blockObj = GameObject.Instantiate(blockPrefab);
 
                 Block blockScript = blockObj.GetComponent<Block>();
 
@@ -120,7 +120,7 @@ public class BlockList : MonoBehaviour
                 Vector3 pos = Vector3.zero;
                 pos.x = listPointWidth * 1.5f;
 
-                GameObject blockObj = GameObject.Instantiate(blockPrefab) as GameObject;
+                GameObject blockObj = GameObject.Instantiate(blockPrefab);
 
                 Block blockScript = blockObj.GetComponent<Block>();
 
@@ -271,7 +271,7 @@ public class BlockList : MonoBehaviour
 
         int index = listBlocks.IndexOf(block);
 
-        GameObject newBlock = GameObject.Instantiate(blockPrefab, pos, gameObject.transform.rotation) as GameObject;
+        GameObject newBlock = GameObject.Instantiate(blockPrefab, pos, gameObject.transform.rotation);
         Block newBlockScript = newBlock.GetComponent<Block>();
         newBlockScript.RandomBlock(true, null, 0);
 

@@ -82,7 +82,7 @@ public class BlockListHex : MonoBehaviour
                 Vector3 pos = Vector3.zero;
                 pos.x = listPointWidth * 1.5f;
 
-                GameObject blockObj = GameObject.Instantiate(blockPrefab) as GameObject;
+                GameObject blockObj = GameObject.Instantiate(blockPrefab);
 
                 BlockHex blockScript = blockObj.GetComponent<BlockHex>();
 
@@ -109,7 +109,7 @@ public class BlockListHex : MonoBehaviour
                 Vector3 pos = Vector3.zero;
                 pos.x = listPointWidth * 1.5f;
 
-                GameObject blockObj = GameObject.Instantiate(blockPrefab) as GameObject;
+                GameObject blockObj = GameObject.Instantiate(blockPrefab);
 
                 BlockHex blockScript = blockObj.GetComponent<BlockHex>();
 
@@ -234,7 +234,7 @@ public class BlockListHex : MonoBehaviour
 
         int index = listBlocks.IndexOf(block);
 
-        GameObject newBlock = GameObject.Instantiate(blockPrefab) as GameObject;
+        GameObject newBlock = GameObject.Instantiate(blockPrefab);
         BlockHex newBlockScript = newBlock.GetComponent<BlockHex>();
         newBlockScript.RandomBlock(true, null);
 

@@ -81,7 +81,7 @@ public class Board : MonoBehaviour {
 			float tempPosX = - boardWidth / 2f;
 			for (int i = 0; i < matrixWidth; i++) {
 				Vector3 position = new Vector3 (tempPosX + tileWidth/2f, tempPosY - tileHeight/2f);
-				GameObject tile = (GameObject)GameObject.Instantiate (tilePrefab);
+				GameObject tile = GameObject.Instantiate (tilePrefab);
 				SpriteRenderer render = tile.GetComponent<SpriteRenderer> ();
 				tile.name = "Tile Bgr " + i + " - " + j;
 				render.sortingLayerName = "Board";
@@ -99,7 +99,7 @@ public class Board : MonoBehaviour {
 				{
 					TileData tileData = initMatrix[i,j];
 					if(tileData != null){
-						tile = (GameObject)GameObject.Instantiate (tilePrefab);
+						tile = GameObject.Instantiate (tilePrefab);
 						render = tile.GetComponent<SpriteRenderer> ();
 						tile.name = "Tile Fill " + i + " - " + j;
 						tile.tag = "Tile" + tileData.shapeColorName;
@@ -136,7 +136,7 @@ public class Board : MonoBehaviour {
 				tempJ = Random.Range(0, matrixHeight);
 			}while(matrixFill[tempI, tempJ] != null);
 			
-			GameObject tile = (GameObject)GameObject.Instantiate (tileIcePrefab);
+			GameObject tile = GameObject.Instantiate (tileIcePrefab);
 			ThemeModeController.GetTileObject(tile, 0);
 			SpriteRenderer render = tile.GetComponent<SpriteRenderer> ();
 			tile.name = "Tile Ice " + tempI + " - " + tempJ;
@@ -866,7 +866,7 @@ public class Board : MonoBehaviour {
 				if(lineIsCanClear == true){
 					if(listLineVerFlag[i] == null){
 						//Row
-						GameObject lineVerObj = (GameObject)GameObject.Instantiate(lineVerPrefab);
+						GameObject lineVerObj = GameObject.Instantiate(lineVerPrefab);
 						if(ThemeModeController.IsDayMode()){
 							lineVerObj.GetComponent<SpriteRenderer>().color = new Color(200f/255f, 200f/255f, 200f/255f, 100f/255f);
 						}else{
@@ -895,7 +895,7 @@ public class Board : MonoBehaviour {
 				}
 				if(lineIsCanClear == true){
 					if(listLineHozFlag[i] == null){
-						GameObject lineHozObj = (GameObject)GameObject.Instantiate(lineHozPrefab);
+						GameObject lineHozObj = GameObject.Instantiate(lineHozPrefab);
 						
 						if(ThemeModeController.IsDayMode()){
 							lineHozObj.GetComponent<SpriteRenderer>().color = new Color(200f/255f, 200f/255f, 200f/255f, 1f);

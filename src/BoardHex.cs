@@ -57,7 +57,7 @@ public class BoardHex : MonoBehaviour {
 
 		var sz = rt.rect.size;
 		boardHeight = sz.y;
-		tileHeight = boardHeight / (float)((2 * N + 1) * 0.75f);
+		tileHeight = boardHeight / ((2 * N + 1) * 0.75f);
 		tileWidth = Mathf.Sqrt (3) * tileHeight / 2;
 
 		float size = tileWidth * 0.5f;

@@ -20,7 +20,7 @@ public class CanvasBuyMagicHat : CanvasGame {
 	public void ButtonNoAds() {
 		GameData gameData = GameData.GetSharedGamedata ();
 		if (gameData.isAdmobEnable == false) {
-			Object obj = (GameObject)Resources.Load ("Prefab/CanvasDidRemoveAds");
+			Object obj = Resources.Load ("Prefab/CanvasDidRemoveAds");
 			Instantiate (obj);
 		}
 	}

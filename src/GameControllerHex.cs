@@ -214,7 +214,7 @@ public class GameControllerHex : MonoBehaviour {
 
     public void ShowCanvasBuyMagicHat() {
         if (canvasMagicHatShopClone == null) {
-            canvasMagicHatShopClone = Instantiate(canvasMagicHatShopPrefab) as GameObject;
+            canvasMagicHatShopClone = Instantiate(canvasMagicHatShopPrefab);
         }
         else {
             canvasMagicHatShopClone.SetActive(true);
@@ -880,7 +880,7 @@ public class GameControllerHex : MonoBehaviour {
 
         AudioManager.PlaySound(AudioManager.Instance().collapseLevel3_2[0]);
         GameObject panelNumHatAddPrefab = Resources.Load("Prefab/PopupMagicHatAdd") as GameObject;
-        panelNumHatAdd = Instantiate(panelNumHatAddPrefab) as GameObject;
+        panelNumHatAdd = Instantiate(panelNumHatAddPrefab);
         panelNumHatAdd.gameObject.SetActive(true);
         panelNumHatAdd.transform.localScale = Vector3.one;
         MagicHatAdd panelNumHatAddMono = panelNumHatAdd.GetComponent<MagicHatAdd>();
@@ -912,7 +912,7 @@ public class GameControllerHex : MonoBehaviour {
         yield return new WaitForSeconds(delayTime);
 
         GameObject panelBoardClearedPrefab = Resources.Load("Prefab/PopupBoardClearedBonus") as GameObject;
-        panelBoardCleared = Instantiate(panelBoardClearedPrefab) as GameObject;
+        panelBoardCleared = Instantiate(panelBoardClearedPrefab);
         iTween.ScaleFrom(panelBoardCleared.gameObject, iTween.Hash("scale", Vector3.zero, "time", 1f, "easeType", iTween.EaseType.easeOutElastic));
         iTween.ScaleTo(panelBoardCleared.gameObject, iTween.Hash("scale", Vector3.zero, "delay", 1.6f, "time", 0.5f, "onComplete", "DidRunAnimationAddBonusPoints", "onCompleteTarget", this.gameObject));
     }

@@ -68,7 +68,7 @@ public class GlobalServices : MonoBehaviour {
 	//get score layer
 	public int GetScoresLayer(bool isHex, GameController.GameMode gameMode, int scores){
 		int maxScore = GetMaxScore(isHex, gameMode);
-		int layerNum = (int)Mathf.Floor ((float)(scores*10/maxScore));
+		int layerNum = (int)Mathf.Floor (scores*10/maxScore);
 		if (layerNum > 10) {
 			layerNum = 10;
 		}

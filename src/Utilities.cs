@@ -9,7 +9,7 @@ public class Utilities : MonoBehaviour {
 
 	public static Bounds OrthographicBounds()
 	{
-		float screenAspect = (float)Screen.width / (float)Screen.height;
+		float screenAspect = (float)Screen.width / Screen.height;
 		float cameraHeight = Camera.main.orthographicSize * 2;
 		Bounds bounds = new Bounds(
 			Camera.main.transform.position,
@@ -19,7 +19,7 @@ public class Utilities : MonoBehaviour {
 
 	public static Color getColorFromRGB(int red, int green, int blue)
 	{
-		return new Color((float)red / 255.0f, (float)green / 255.0f, (float)blue / 255.0f, 1);
+		return new Color(red / 255.0f, green / 255.0f, blue / 255.0f, 1);
 	}
 
 	public static Color getLighterColor(Color color)
