@@ -119,9 +119,8 @@ public class BlockHex : MonoBehaviour
         // written back so blockInfo and the tiles agree.
         Sprite tileSprite = info != null ? GlobalServices.shareInstance.getSpriteBlock(shapeIndex) : GlobalServices.shareInstance.getSpriteBlock(ref shapeIndex);
         blockInfo.shapeIndex = shapeIndex;
-        foreach (Hex h in hexInfo)
+        foreach (Hex hexItemPosition in hexInfo)
         {
-            Hex hexItemPosition = h;
             Vector3 hexPosCenter = Layout.HexToPixel(hexLayout, hexItemPosition);
             GameObject TileBlock = Instantiate(tilePrefab, hexPosCenter, gameObject.transform.rotation);
             TileBlock.name = "Block Tile " + hexItemPosition.q + "\t" + hexItemPosition.r + "\t" + hexItemPosition.s;

@@ -26,9 +26,6 @@ public class BlockList : MonoBehaviour
             listBlocks = new ArrayList();
         }
         blockListHeight = GetComponent<RectTransform>().rect.size.y;
-
-        float listPointWidth = Utilities.OrthographicBounds().size.x;
-        float distanceBetween = listPointWidth / (numRandomBlocks * 1.0f);
     }
 
 

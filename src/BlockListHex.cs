@@ -253,10 +253,6 @@ public class BlockListHex : MonoBehaviour
 
         Destroy(block);
 
-        float listPointWidth = Utilities.OrthographicBounds().size.x;
-
-        float distanceBetween = listPointWidth / (numRandomBlocks * 1.0f);
-
         newBlockScript.posInBlockList = oldPosInBlockList;
 
         if (blockInScene.rotateButtonAction != null)

@@ -833,8 +833,7 @@ public class Board : MonoBehaviour {
 	
 	public void ClearHighlightedTiles(){
 		foreach(GameObject bgrTile in highlightedTiles){
-			GameObject tileBgr = bgrTile;
-			ThemeModeController.GetTileBgrObject(tileBgr);
+			ThemeModeController.GetTileBgrObject(bgrTile);
 		}
 		highlightedTiles.Clear ();
 	}

@@ -714,8 +714,7 @@ public class BoardHex : MonoBehaviour {
 	}
 
 	public void ClearHighlightedTiles() {
-		foreach (GameObject go in highlightedTiles) {
-			GameObject tileMatrix = go;
+		foreach (GameObject tileMatrix in highlightedTiles) {
 			ThemeModeController.GetTileBgrObject (tileMatrix);
 		}
 		highlightedTiles.Clear ();

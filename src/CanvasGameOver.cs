@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 public class CanvasGameOver : CanvasGame
 {
@@ -68,29 +67,23 @@ public class CanvasGameOver : CanvasGame
 	public override void DidShowPanelMain()
 	{
 		// increase text final points
-		UnityAction increasePoints = delegate
+		float duration = .5f;
+		int finalPoints = 0;
+
+		if (GameData.GetSharedGamedata().isHex)
 		{
-			float duration = .5f;
-			int finalPoints = 0;
-			
-			if (GameData.GetSharedGamedata().isHex)
-			{
-				finalPoints = GameControllerHex.sharedGameController.pointsScored;
-			}
-			else
-			{
-				finalPoints = GameController.sharedGameController.pointsScored;	
-			}
+			finalPoints = GameControllerHex.sharedGameController.pointsScored;
+		}
+		else
+		{
+			finalPoints = GameController.sharedGameController.pointsScored;	
+		}
 
-			if (textFinalPoints != null)
-			{
-				AudioManager.PlaySound(AudioManager.Instance().gameOver);
-				StartCoroutine(Utilities.CoroutineIncreasePoint(textFinalPoints, duration, 0, finalPoints));
-			}
-
-			GameData gamedata = GameData.GetSharedGamedata();
-		};
-		increasePoints();
+		if (textFinalPoints != null)
+		{
+			AudioManager.PlaySound(AudioManager.Instance().gameOver);
+			StartCoroutine(Utilities.CoroutineIncreasePoint(textFinalPoints, duration, 0, finalPoints));
+		}
 	}
 	
 	private void Update()

@@ -27,11 +27,7 @@ public class CanvasGameOverWonDailyMode : CanvasGame
     }
 
     public override void DidShowPanelMain() {
-        UnityEngine.Events.UnityAction increasePoints = delegate {
-            base.DidShowPanelMain();
-            GameData gamedata = GameData.GetSharedGamedata();
-        };
-        increasePoints();
+        base.DidShowPanelMain();
     }
     
     public void ButtonClickReward(int i) {

@@ -29,7 +29,7 @@ public class CanvasMainMenu : CanvasGame
 
 	public void ShowCanvasReceivedMagicHats() {
 		GameObject prefabObj = Resources.Load("Prefab/" + "CanvasAddMagicHat") as GameObject;
-		GameObject canvasReceivedMagicHats = Instantiate(prefabObj);
+		Instantiate(prefabObj);
 
 		didViewRewardAd = false;
 	}
@@ -47,7 +47,7 @@ public class CanvasMainMenu : CanvasGame
 
 
 			Vector3 startPos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f);
-			float distance = Screen.height / 2f + rectTransform.rect.height; ;
+			float distance = Screen.height / 2f + rectTransform.rect.height;
 			startPos += new Vector3(0, distance, 0);
 			messageDailyModeLocked.transform.position = startPos;
 
@@ -83,7 +83,6 @@ public class CanvasMainMenu : CanvasGame
 	}
 
 	public void ButtonPlay(bool isHex){
-		string path =  Application.persistentDataPath;
 		GameObject prefabObj = Resources.Load("Prefab/" + "CanvasNewGame") as GameObject;
 		GameObject canvasDoYouWantToContinue = Instantiate(prefabObj);
 		canvasDoYouWantToContinue.GetComponent<CanvasNewGame>().isHex = isHex;
@@ -97,13 +96,13 @@ public class CanvasMainMenu : CanvasGame
 	public void ButtonSettings()
 	{
 		GameObject prefabObj = Resources.Load("Prefab/" + "CanvasMoreSettingsPopup") as GameObject;
-		GameObject canvasMoreSettingsPopup = Instantiate(prefabObj);
+		Instantiate(prefabObj);
 	}
 
 	public void ButtonMoreSettings()
 	{
 		GameObject prefabObj = Resources.Load("Prefab/" + "CanvasMoreSettingsPopup") as GameObject;
-		GameObject canvasMoreSettingsPopup = Instantiate(prefabObj);
+		Instantiate(prefabObj);
 	}
 
 	public void ButtonRate()
@@ -122,7 +121,7 @@ public class CanvasMainMenu : CanvasGame
 
 	public void ButtonToogleDayNight()
     {
-        bool isNightMode = ThemeModeController.ToogleThemeMode();
+        ThemeModeController.ToogleThemeMode();
         // app skin already changed in Toogle fuction, 
         // don't change here.
 	}

@@ -30,7 +30,7 @@ public class CanvasMainMenuPopUp : MonoBehaviour
         else
         {
             GameObject prefabObj = Resources.Load("Prefab/" + "CanvasDidRemoveAds") as GameObject;
-            GameObject canvasDidRemoveAds = Instantiate(prefabObj);
+            Instantiate(prefabObj);
         }
     }
 

@@ -23,7 +23,6 @@ public class CanvasSelectSkin : MonoBehaviour
             index++;
         }
 
-		GameData gamedata = GameData.GetSharedGamedata();
 		ButtonSelect(ThemeModeController.CurrentSkinIndex());
     }
 

@@ -486,7 +486,6 @@ public class GameController : MonoBehaviour {
             CanvasGameOver canvasMono = canvasGameOver.GetComponent<CanvasGameOver>();
             canvasMono.isBombExplode = gameMode == GameMode.Bomb && bombExploded;
             GlobalServices.shareInstance.LogFinishOneGame(gameData.isHex, gameMode);
-            int scoreLayer = GlobalServices.shareInstance.GetScoresLayer(gameData.isHex, gameMode, pointsScored);
         }
     }
 

@@ -151,8 +151,7 @@ public class GameControllerHex : MonoBehaviour {
         float admobHeight = 0f;
 
         // Init board or load last game
-        GameProgressHex progressHex = null;
-        progressHex = GetGameProgress();
+        GameProgressHex progressHex = GetGameProgress();
         if (progressHex != null) {
             boardMono.InitBoard(admobHeight, progressHex.matrix);
             boardMono.bombGenerateCount = progressHex.bombGenerateCount;
@@ -345,7 +344,6 @@ public class GameControllerHex : MonoBehaviour {
             CanvasGameOver canvasGameOverUI = canvasGameOver.GetComponent<CanvasGameOver>();
             canvasGameOverUI.isBombExplode = (GameControllerHex.gameMode == GameController.GameMode.Bomb) && bombExploded;
             GlobalServices.shareInstance.LogFinishOneGame(gameData.isHex, GameControllerHex.gameMode);
-            int levelScore = GlobalServices.shareInstance.GetScoresLayer(gameData.isHex, GameControllerHex.gameMode, pointsScored);
         };
 
         if (Application.platform == RuntimePlatform.Android) {
@@ -942,7 +940,6 @@ public class GameControllerHex : MonoBehaviour {
     #region Event of Application
     void OnApplicationQuit()
     {
-        GameData gameData = GameData.GetSharedGamedata();
     }
 
     void OnApplicationPause(bool pauseStatus)

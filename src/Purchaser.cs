@@ -47,7 +47,6 @@ public class Purchaser : MonoBehaviour {
 	void RemoveAds () {
 		didRestore = true;
 		GameData.GetSharedGamedata().isAdmobEnable = false;
-		GameObject admob = GameObject.Find("Admob");
 		GameObject prefab	=	Resources.Load("Prefab/CanvasDidRemoveAds") as GameObject;
 		GameObject.Instantiate (prefab);
 	}

@@ -20,8 +20,6 @@ public static class SaveLoadProgress {
     {
 		if(File.Exists(Application.persistentDataPath + "/progress.gd"))
 		{
-			string dataPath	=	Application.persistentDataPath;
-
 			FileStream file		=	File.Open(Application.persistentDataPath + "/progress.gd", FileMode.Open);
 			#if !UNITY_WSA
 			BinaryFormatter bf	=	new BinaryFormatter();
@@ -42,7 +40,6 @@ public static class SaveLoadProgress {
     }
     public static ProgressData LoadGame2()
     {
-        ProgressData result = null;
 		if(File.Exists(Application.persistentDataPath + "/progress.gd"))
 		{
 			FileStream file		=	File.Open(Application.persistentDataPath + "/progress.gd", FileMode.Open);

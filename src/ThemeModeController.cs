@@ -70,8 +70,7 @@ public class ThemeModeController : MonoBehaviour {
     }
 
     public static void ToggleIsDayMode () {
-        int tmpBool = PlayerPrefs.GetInt (keyIsDayMode);
-        bool isDayMode = tmpBool == 1 ? true : false;
+        bool isDayMode = PlayerPrefs.GetInt (keyIsDayMode) == 1 ? true : false;
         isDayMode = !isDayMode;
         PlayerPrefs.SetInt (keyIsDayMode, isDayMode == true ? 1 : 0);
     }

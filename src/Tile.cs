@@ -36,7 +36,6 @@ public class Tile : MonoBehaviour {
 		bombCount = bombCountVal;
 		GetComponent<SpriteRenderer> ().enabled = false;
 		bombObject = Instantiate (GameController.sharedGameController.bombPrefab);
-		GameObject bomb = bombObject.transform.Find ("Bomb").gameObject;
 		bombObject.transform.parent = transform;
 		bombObject.transform.localScale = Vector3.one;
 		bombObject.transform.localPosition = new Vector3(0, 0);

@@ -160,7 +160,7 @@ public class TutorialBoard : MonoBehaviour
 		TutorialBlock blockInfo = block.GetComponent<TutorialBlock>();
 		Vector3 positionTopLeftOfBlock = blockInfo.matrix[0, 0].transform.position;
 
-		Vector3 topLeftBgrOfBoard = topLeftBgrTile.transform.position - new Vector3(TutorialBoard.tileSize / 2, -TutorialBoard.tileSize / 2); ;
+		Vector3 topLeftBgrOfBoard = topLeftBgrTile.transform.position - new Vector3(TutorialBoard.tileSize / 2, -TutorialBoard.tileSize / 2);
 
 		Vector3 deltaPosition = positionTopLeftOfBlock - topLeftBgrOfBoard;
 

@@ -32,9 +32,7 @@ public class TutorialController : MonoBehaviour
 			GameObject[] listTile = GameObject.FindGameObjectsWithTag("Tile" + i);
 			foreach (GameObject tile in listTile)
 			{
-				int color = i;
-				color = 0;
-				ThemeModeController.GetTileObject(tile, color);
+				ThemeModeController.GetTileObject(tile, 0);
 			}
 		}
 
