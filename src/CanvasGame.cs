@@ -14,11 +14,11 @@ public class CanvasGame : MonoBehaviour {
 
 	protected void PauseGame()
 	{
-		if (SceneManager.GetActiveScene().name.Equals("GameScene"))
+		if (SceneManager.GetActiveScene().name.Equals(VersionConfig.SCENE_GAME_1010_NAME))
 		{
 			GameController.gameState = GameController.GameState.Pause;
 		}
-		else if(SceneManager.GetActiveScene().name.Equals("GameSceneHex"))
+		else if(SceneManager.GetActiveScene().name.Equals(VersionConfig.SCENE_GAME_HEX_NAME))
 		{
 			GameControllerHex.gameState = GameController.GameState.Pause;
 		}
@@ -26,11 +26,11 @@ public class CanvasGame : MonoBehaviour {
 
 	protected void ResumeGame()
 	{
-		if (SceneManager.GetActiveScene().name.Equals("GameScene"))
+		if (SceneManager.GetActiveScene().name.Equals(VersionConfig.SCENE_GAME_1010_NAME))
 		{
 			GameController.gameState = GameController.GameState.Playing;
 		}
-		else if(SceneManager.GetActiveScene().name.Equals("GameSceneHex"))
+		else if(SceneManager.GetActiveScene().name.Equals(VersionConfig.SCENE_GAME_HEX_NAME))
 		{
 			GameControllerHex.gameState = GameController.GameState.Playing;
 		}
