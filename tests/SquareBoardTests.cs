@@ -1,4 +1,4 @@
-// The square board (GameScene): one test per job of issue 3 played through the host's commands,
+// The square board (GameScene): one test per job played through the host's commands,
 // then the rules those jobs rest on.
 using System;
 using System.Collections.Generic;
@@ -100,7 +100,7 @@ public class SquareBoardTests
     // ---- jobs ----
 
     [Fact]
-    public void Job1_TheMenuStartsAModeOnAnEmptyBoardOfTheSize()
+    public void TheMenuStartsAModeOnAnEmptyBoardOfTheSize()
     {
         using var game = new GameSession();
         Data.bestScoredBomb = 420;
@@ -114,7 +114,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job2_ADropPlacesABlockOrSendsItBackAndThreeNewOnesCome()
+    public void ADropPlacesABlockOrSendsItBackAndThreeNewOnesCome()
     {
         using var game = Play("ButtonClassic");
         Block first = Blocks[0], second = Blocks[1], third = Blocks[2];
@@ -135,7 +135,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job3_FullLinesClearAndAnEmptiedBoardAddsTheBonus()
+    public void FullLinesClearAndAnEmptiedBoardAddsTheBonus()
     {
         using var game = Restore(Mode.Classic, "ButtonClassic", 990, (i, j) => null);
         Block block = Blocks[0];
@@ -150,7 +150,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job4_NoMovesOffersAHatToUseElseEndsTheGameKeepingTheBestScore()
+    public void NoMovesOffersAHatToUseElseEndsTheGameKeepingTheBestScore()
     {
         using var game = Play("ButtonClassic");
         FillWhere(Odd);
@@ -183,7 +183,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job5_EveryFifthPlacementPutsABombThatCountsDown()
+    public void EveryFifthPlacementPutsABombThatCountsDown()
     {
         using var game = Play("ButtonBomb");
         for (int n = 0; n < 5; n++) game.Do(DropAnywhere(Blocks[0]), "wait 1");
@@ -193,7 +193,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job6_TheRotateButtonTurnsABlockWhichPlacesAsTurned()
+    public void TheRotateButtonTurnsABlockWhichPlacesAsTurned()
     {
         using var game = Play("ButtonRotate");
         int index = Blocks.FindIndex(b => b.CheckBlockCanRotate());
@@ -209,7 +209,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job7_DoubleCrossHasSevenBySevenDotsHighlightsAndATutorial()
+    public void DoubleCrossHasSevenBySevenDotsHighlightsAndATutorial()
     {
         using var game = new GameSession();
         game.Do("click ButtonPlayDoubleCross", "wait 1");
@@ -231,7 +231,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job8_TheHatTurnsABlockIntoOneTileOrOpensTheShopAndThousandPointsEarnAHat()
+    public void TheHatTurnsABlockIntoOneTileOrOpensTheShopAndThousandPointsEarnAHat()
     {
         using var game = Restore(Mode.Classic, "ButtonClassic", 999, (i, j) => null);
         Data.numMagicHat = 1;
@@ -253,7 +253,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job9_AfterTenIdleSecondsABlockPulsesUntilOneIsTouched()
+    public void AfterTenIdleSecondsABlockPulsesUntilOneIsTouched()
     {
         using var game = Play("ButtonClassic");
         string still = Scales;
@@ -273,7 +273,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job10_PauseResumesRestartsOrGoesHome()
+    public void PauseResumesRestartsOrGoesHome()
     {
         using var game = Play("ButtonClassic");
         game.Do(DropAnywhere(Blocks[0]), "wait 1", "click ButtonPause", "wait 1");
@@ -288,7 +288,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job11_EveryMoveIsSavedAndRestoredAtTheModesNextStart()
+    public void EveryMoveIsSavedAndRestoredAtTheModesNextStart()
     {
         string folder, saved;
         using (var game = Play("ButtonClassic"))
@@ -314,7 +314,7 @@ public class SquareBoardTests
     }
 
     [Fact]
-    public void Job12_ChangingTheSkinReappliesItsSpritesToBoardAndBlocks()
+    public void ChangingTheSkinReappliesItsSpritesToBoardAndBlocks()
     {
         using var game = Play("ButtonClassic");
         game.Do(DropAnywhere(Blocks[0]), "wait 1", "click ButtonChangeSkin", "wait 1");
