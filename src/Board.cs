@@ -617,7 +617,7 @@ public class Board : MonoBehaviour {
 		GameObject.Destroy(tile);
 	}
 	
-	public int[] CheckBlockFillAnyRows2 (GameObject block) {
+	public int[] CheckBlockWillFillAnyRows (GameObject block) {
 		List<int> result = new List<int> ();
 		Block blockObj = block.GetComponent<Block> ();
 		Vector2 topLeftIndex = GetTopLeftIndexOfBlock (block);
@@ -641,7 +641,7 @@ public class Board : MonoBehaviour {
 		return result.ToArray ();
 	}
 	
-	public int[] CheckBlockFillAnyColumns2 (GameObject block) {
+	public int[] CheckBlockWillFillAnyColumns (GameObject block) {
 		List<int> result = new List<int> ();
 		Block blockObj = block.GetComponent<Block> ();
 		Vector2 topLeftIndex = GetTopLeftIndexOfBlock (block);

@@ -610,8 +610,8 @@ public class GameController : MonoBehaviour {
                 {
                     if(canFill)
                     {
-                        var rows = boardMono.CheckBlockFillAnyRows2(gameObjectToDrag);
-                        var cols = boardMono.CheckBlockFillAnyColumns2(gameObjectToDrag);
+                        var rows = boardMono.CheckBlockWillFillAnyRows(gameObjectToDrag);
+                        var cols = boardMono.CheckBlockWillFillAnyColumns(gameObjectToDrag);
                         boardMono.HighlightRowsAndColsCanClear(rows, cols);
                     }
                     else
@@ -802,8 +802,8 @@ public class GameController : MonoBehaviour {
                             {
                                 if (canFill)
                                 {
-                                    var rows = boardMono.CheckBlockFillAnyRows2(gameObjectToDrag);
-                                    var cols = boardMono.CheckBlockFillAnyColumns2(gameObjectToDrag);
+                                    var rows = boardMono.CheckBlockWillFillAnyRows(gameObjectToDrag);
+                                    var cols = boardMono.CheckBlockWillFillAnyColumns(gameObjectToDrag);
                                     boardMono.HighlightRowsAndColsCanClear(rows, cols);
                                 }
                                 else
