@@ -73,9 +73,9 @@ public class iTween : MonoBehaviour
         tween.duration = tween.Float("time", 1f);
         tween.delay = tween.Float("delay", 0f);
         tween.isLocal = tween.Bool("islocal");
-        object e1 = tween.args["easetype"], l1 = tween.args["looptype"];
-        if (e1 != null) tween.ease = e1 is EaseType et ? et : (EaseType)Enum.Parse(typeof(EaseType), e1.ToString(), true);
-        if (l1 != null) tween.loop = l1 is LoopType lt ? lt : (LoopType)Enum.Parse(typeof(LoopType), l1.ToString(), true);
+        object easeArg = tween.args["easetype"], loopArg = tween.args["looptype"];
+        if (easeArg != null) tween.ease = easeArg is EaseType et ? et : (EaseType)Enum.Parse(typeof(EaseType), easeArg.ToString(), true);
+        if (loopArg != null) tween.loop = loopArg is LoopType lt ? lt : (LoopType)Enum.Parse(typeof(LoopType), loopArg.ToString(), true);
         if (tween.duration <= 0f) tween.loop = LoopType.none;
         // With no delay, the delay is over at once: the tween begins now (a "From" tween shows its
         // start value right away); otherwise it begins in the Update where the delay runs out.

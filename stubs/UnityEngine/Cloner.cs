@@ -26,7 +26,7 @@ namespace UnityEngine
             root.transform.localPosition = position ?? source.transform.position;
             root.transform.localRotation = rotation ?? source.transform.rotation;
             Engine.Activate(created);
-            return original is Component c ? (Object)map[c] : root;
+            return original is Component c ? map[c] : root;
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs, List<GameObject> created)

@@ -254,11 +254,11 @@ namespace UnityEngine
         static object ConvertArgument(string s, Type t) =>
             t.IsEnum ? Enum.Parse(t, s) : System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
 
-        static readonly Dictionary<MethodInfo, bool> empty = new Dictionary<MethodInfo, bool>();
+        static readonly Dictionary<MethodInfo, bool> emptyBodyCache = new Dictionary<MethodInfo, bool>();
         static bool IsEmpty(MethodInfo m)
         {
-            if (!empty.TryGetValue(m, out bool e))
-                empty[m] = e = m.ReturnType == typeof(void) && m.GetMethodBody()?.GetILAsByteArray()?.Length <= 2;
+            if (!emptyBodyCache.TryGetValue(m, out bool e))
+                emptyBodyCache[m] = e = m.ReturnType == typeof(void) && m.GetMethodBody()?.GetILAsByteArray()?.Length <= 2;
             return e;
         }
 

@@ -92,13 +92,13 @@ namespace UnityEngine
         public Vector2 offsetMin
         {
             get => new Vector2(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y);
-            set { Vector2 max = offsetMax; sizeDelta = max - value; }
+            set { sizeDelta = offsetMax - value; }
         }
 
         public Vector2 offsetMax
         {
             get => new Vector2(sizeDelta.x * (1 - pivot.x), sizeDelta.y * (1 - pivot.y));
-            set { Vector2 min = offsetMin; sizeDelta = value - min; }
+            set { sizeDelta = value - offsetMin; }
         }
     }
 }
