@@ -26,10 +26,6 @@ public class CanvasGameOverWonDailyMode : CanvasGame
         textNumHatCurrent.text = " x " + oldNumHat.ToString();
     }
 
-    public override void DidShowPanelMain() {
-        base.DidShowPanelMain();
-    }
-    
     public void ButtonClickReward(int i) {
         if (selectedButton != null) {
             return;
