@@ -97,8 +97,7 @@ public class GameControllerHex : MonoBehaviour {
 
     public void CallbackVideo(bool param) {
         if (param) {
-            gameData.numMagicHat = gameData.numMagicHat + 3;
-            UpdateNumMagicHatText();
+            BuyMagicHat();
         }
     }
 
